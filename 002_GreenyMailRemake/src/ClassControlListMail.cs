@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using GreenyMail_Remake.Util;
 using log4net;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Office.Tools.Outlook;
@@ -110,6 +109,30 @@ namespace GreenyMail_Remake
             {
                 log(e.Message);
             }
+        }
+
+        /// <summary>
+        /// Each read window opened later registers its mail through setFirstMailItem, and every
+        /// read window, the first included, reports its activation to InspectorActivate.
+        /// </summary>
+        public void createEvent()
+        {
+            application.Inspectors.NewInspector += new InspectorsEvents_NewInspectorEventHandler(newInspector);
+            for (int i = 1; i <= application.Inspectors.Count; i++)
+            {
+                hookActivate(application.Inspectors[i]);
+            }
+        }
+
+        private void newInspector(Inspector inspector)
+        {
+            hookActivate(inspector);
+            setFirstMailItem();
+        }
+
+        private void hookActivate(Inspector inspector)
+        {
+            ((InspectorEvents_10_Event)inspector).Activate += new InspectorEvents_10_ActivateEventHandler(InspectorActivate);
         }
 
         public void setConversionIndex()

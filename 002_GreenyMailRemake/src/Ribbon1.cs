@@ -1,4 +1,3 @@
-using GreenyMail_Remake.Util;
 using Microsoft.Office.Tools.Ribbon;
 using System;
 
@@ -6,6 +5,11 @@ namespace GreenyMail_Remake
 {
     public partial class Ribbon1 : RibbonBase
     {
+        public Ribbon1()
+            : base(Globals.Factory.GetRibbonFactory())
+        {
+            InitializeComponent();
+        }
 
         private void Ribbon1_Load(object sender, RibbonUIEventArgs e)
         {
@@ -79,10 +83,7 @@ namespace GreenyMail_Remake
         {
             try
             {
-                // Keyed by the raw ConversationIndex rather than conversionIndex, so this only
-                // matches entries that were stored without an EntryID and with an index of 200
-                // characters or fewer.
-                gym = ClassControlListMail.listGYM[ClassControlListMail.mailItem.ConversationIndex];
+                gym = ClassControlListMail.listGYM[ClassControlListMail.conversionIndex];
                 gym.CalculateStatic();
             }
             catch (Exception)
