@@ -142,16 +142,15 @@ namespace TalviRa
                     else if (mangsrc.Contains(node.Attributes["src"].Value))
                     {
                         related.Add(node.Attributes["src"].Value);
+                        listAlt.RemoveAt(mangsrc.IndexOf(node.Attributes["src"].Value));
                         mangsrc.Remove(node.Attributes["src"].Value);
-                        if (!alt.Equals(string.Empty))
-                        {
-                            listAlt.Remove(alt);
-                        }
                         clearVCardImage(node);
                     }
                     else
                     {
-                        if (listAlt.Contains(alt))
+                        // listAlt holds one key for each src in mangsrc, empty for an image without
+                        // alt, so a key's index is also its src's index.
+                        if (!alt.Equals(string.Empty) && listAlt.Contains(alt))
                         {
                             related.Add(mangsrc[listAlt.IndexOf(alt)]);
                             clearVCardImage(node);
@@ -159,10 +158,7 @@ namespace TalviRa
                         else
                         {
                             mangsrc.Add(node.Attributes["src"].Value);
-                            if (!alt.Equals(string.Empty))
-                            {
-                                listAlt.Add(alt);
-                            }
+                            listAlt.Add(alt);
                         }
                     }
                 }
@@ -2971,7 +2967,6 @@ namespace TalviRa
                         // used as recorded.
                         if (find_position >= startNodeList[0] - cunt && find_position <= endNodeList[0] - cunt)
                         {
-                            node.SetAttributeValue("style", "display: hidden");
                             // Matched text is replaced by a marker rather than removed, so node
                             // counts stay stable during this pass. removeContentTerm deletes
                             // marked nodes and their emptied parents later.
