@@ -357,6 +357,11 @@ namespace GreenyMail_Remake
 
         public void Prints(int option) {
             arrDefaultMargin = SetMarginPrint(0.2, 0.2, 0.2, 0.2);
+            // Each print starts normal and has its own watchdog
+            flagPrintNormal = true;
+            timerApplication = Stopwatch.StartNew();
+            threadTimerProcess = new Thread(() => timerProcess(option));
+            threadTimerProcess.Start();
             switch (option) {
                 case 0:
                     // All with preview
@@ -437,6 +442,7 @@ namespace GreenyMail_Remake
         }
 
         private void NoPreview(object sender, WebBrowserDocumentCompletedEventArgs e) {
+            web1.DocumentCompleted -= NoPreview;
             logger.Info("NoPreview Begin!");
             form.Visible = false;
             web1.Print();
@@ -568,6 +574,7 @@ namespace GreenyMail_Remake
         }
 
         private void PrintHTML(object sender, WebBrowserDocumentCompletedEventArgs e) {
+            web1.DocumentCompleted -= PrintHTML;
             objMailItem.Save();
             logger.Info("PrintHTML Begin!");
             form.Visible = false;
