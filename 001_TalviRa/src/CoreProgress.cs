@@ -209,13 +209,22 @@ namespace TalviRa
             return regex.IsMatch(strAbb);
         }
 
+        /// <summary>
+        /// ReduceDuplicate: each entry once, at its first occurrence, in order.
+        /// </summary>
+        /// <param name="contentDuplicate">contentDuplicate.</param>
+        /// <returns>List.</returns>
         public List<string> ReduceDuplicate(List<string> contentDuplicate)
         {
+            List<string> contentReduced = new List<string>();
             foreach (var content in contentDuplicate)
             {
-
+                if (!contentReduced.Contains(content))
+                {
+                    contentReduced.Add(content);
+                }
             }
-            return contentDuplicate;
+            return contentReduced;
         }
     }
 }
