@@ -13,13 +13,12 @@ namespace GreenyMail.Tests
     /// One add-in per process (Globals.ThisAddIn is set once), started by the Outlook stand-in on
     /// its own UI thread, as Outlook runs it.
     /// </summary>
-    public class AddInFixture : IDisposable
+    public class AddInFixture
     {
         private readonly Control ui;
 
         public AddInFixture()
         {
-            GreenyMail_Remake.Properties.Settings.Default.Reset();
             Control created = null;
             ManualResetEvent ready = new ManualResetEvent(false);
             Thread thread = new Thread(delegate ()
@@ -69,20 +68,20 @@ namespace GreenyMail.Tests
         }
 
         /// <summary>The documents the action printed or previewed, in the order written.</summary>
-        public string[] Printed(Action action, int expected = 1)
+        public string[] Printed(Action action)
         {
             Directory.CreateDirectory(GreenyMail_Remake.WebBrowser.PrintFolder);
             string[] before = Directory.GetFiles(GreenyMail_Remake.WebBrowser.PrintFolder);
             action();
             string[] written = new string[0];
-            for (int wait = 0; wait < 600 && written.Length < expected; wait++)
+            for (int wait = 0; wait < 600 && written.Length == 0; wait++)
             {
+                // Documents are completed on the UI thread after what queued them.
                 Ui(() => { });
                 written = Directory.GetFiles(GreenyMail_Remake.WebBrowser.PrintFolder).Except(before).OrderBy(f => f).ToArray();
-                if (written.Length < expected) Thread.Sleep(100);
+                if (written.Length == 0) Thread.Sleep(100);
             }
-            Thread.Sleep(300);
-            return Directory.GetFiles(GreenyMail_Remake.WebBrowser.PrintFolder).Except(before).OrderBy(f => f).ToArray();
+            return written;
         }
 
         /// <summary>
@@ -110,11 +109,6 @@ namespace GreenyMail.Tests
                 Thread.Sleep(100);
             }
             return null;
-        }
-
-        public void Dispose()
-        {
-            GreenyMail_Remake.Properties.Settings.Default.Reset();
         }
     }
 

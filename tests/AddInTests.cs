@@ -158,13 +158,15 @@ namespace GreenyMail.Tests
         [Fact]
         public void SettingsLoadSaveAndChangeTheNextPrint()
         {
+            string savedMax = Settings.Default.txtMaxSize;
+            string savedMin = Settings.Default.txtMinSize;
             try
             {
                 Setting setting = addIn.Ui(() => { Setting s = new Setting(); s.Show(); return s; });
                 addIn.Ui(() =>
                 {
-                    Assert.Equal("20", Field<MaskedTextBox>(setting, "txtMaxSize").Text);
-                    Assert.Equal("12", Field<MaskedTextBox>(setting, "txtMinSize").Text);
+                    Assert.Equal(savedMax, Field<MaskedTextBox>(setting, "txtMaxSize").Text);
+                    Assert.Equal(savedMin, Field<MaskedTextBox>(setting, "txtMinSize").Text);
                     Assert.Equal(0, Field<ComboBox>(setting, "cbRemoveBlankLine").SelectedIndex);
                     Field<MaskedTextBox>(setting, "txtMaxSize").Text = "15";
                     Field<MaskedTextBox>(setting, "txtMinSize").Text = "9";
@@ -180,13 +182,16 @@ namespace GreenyMail.Tests
             }
             finally
             {
-                Settings.Default.Reset();
+                Settings.Default.txtMaxSize = savedMax;
+                Settings.Default.txtMinSize = savedMin;
+                Settings.Default.Save();
             }
         }
 
         [Fact]
         public void SettingsRefuseBlankOrInvertedSizesAndSaveNothingOnDefaultOrCancel()
         {
+            string savedMax = Settings.Default.txtMaxSize;
             Setting setting = addIn.Ui(() => { Setting s = new Setting(); s.Show(); return s; });
             MaskedTextBox max = Field<MaskedTextBox>(setting, "txtMaxSize");
             MaskedTextBox min = Field<MaskedTextBox>(setting, "txtMinSize");
@@ -214,7 +219,7 @@ namespace GreenyMail.Tests
             });
             Assert.False(addIn.Ui(() => setting.Visible));
             Settings.Default.Reload();
-            Assert.Equal("20", Settings.Default.txtMaxSize);
+            Assert.Equal(savedMax, Settings.Default.txtMaxSize);
         }
 
         [Fact]

@@ -51,9 +51,10 @@ namespace GreenyMail.Tests
 
         private const string Header = "From: Bob <bob@example.com>\r\nSent: Monday, March 2, 2026 4:05 PM\r\nTo: Alice\r\nSubject: Budget\r\n";
 
+        /// <summary>A saved signature, as Outlook keeps it in a .txt file.</summary>
         private static string SignatureFile(string text)
         {
-            string path = Path.GetTempFileName();
+            string path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "signature.txt");
             File.WriteAllText(path, text);
             return path;
         }
