@@ -121,6 +121,7 @@ namespace OutlookHost
             TextBox body = new TextBox();
             body.Multiline = true;
             body.ReadOnly = true;
+            body.TabStop = false;
             body.ScrollBars = ScrollBars.Vertical;
             body.Dock = DockStyle.Fill;
             body.Text = mail.Body;

@@ -73,12 +73,6 @@ namespace Microsoft.Office.Tools.Ribbon
 
     public class RibbonControlEventArgs : EventArgs
     {
-        internal RibbonControlEventArgs(RibbonControl control)
-        {
-            Control = control;
-        }
-
-        public RibbonControl Control { get; private set; }
     }
 
     public class RibbonFactory
@@ -145,7 +139,7 @@ namespace Microsoft.Office.Tools.Ribbon
 
         public void PerformClick()
         {
-            if (Click != null) Click(this, new RibbonControlEventArgs(this));
+            if (Click != null) Click(this, new RibbonControlEventArgs());
         }
     }
 
