@@ -175,8 +175,11 @@ namespace GreenyMail.Tests
                 Assert.False(addIn.Ui(() => setting.Visible));
                 Settings.Default.Reload();
                 Assert.Equal("15", Settings.Default.txtMaxSize);
+                Assert.Equal("From:;De:", Settings.Default.From);
+                Assert.StartsWith("Preparing this mail", Settings.Default.MessageTooLong);
 
                 string preview = Print(addIn.Open("reply-chain.eml"), "btnPrint");
+                Assert.Contains("From:</span>&nbsp;Bob Durand &lt;bob@example.com&gt;, 03/02/2026 04:05 PM", preview);
                 Assert.Contains("font-size:9pt", preview);
                 Assert.DoesNotContain("font-size:10pt", preview);
             }
