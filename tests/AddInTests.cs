@@ -72,7 +72,8 @@ namespace GreenyMail.Tests
             Assert.Contains("From:</span>&nbsp;Bob Durand &lt;bob@example.com&gt;, 03/02/2026 04:05 PM", preview);
             Assert.Contains("From:</span>&nbsp;Alice Martin &lt;alice@example.com&gt;, 03/02/2026 09:12 AM", preview);
             Assert.DoesNotContain("Sent:", preview);
-            Assert.DoesNotContain("To:", preview);
+            Assert.Single(Regex.Matches(preview, "To:"));
+            Assert.Contains("To:</span>&nbsp;Bob Durand</div>", preview);
             Assert.Single(Regex.Matches(preview, "Finance Manager, Example Corp"));
             Assert.DoesNotContain("<img", preview.Substring(preview.IndexOf("Tel +33 1 23 45 67 89")));
         }

@@ -75,6 +75,24 @@ namespace GreenyMail.Tests
         }
 
         [Fact]
+        public void AddressingZoneHTMLShowsToAndCCOnlyWhenAsked()
+        {
+            GymUtils utils = Utils();
+            utils.AddressZone = new Dictionary<string, string> { { "From", "Bob" }, { "To", "Alice <alice@example.com>" }, { "CC", "Carol" }, { "Subject", "Budget" }, { "Sent", "Monday" } };
+
+            string both = utils.AddressingZoneHTML(true, true, false, "Me");
+            Assert.Contains("To:</span>&nbsp;Alice &lt;alice@example.com&gt;</div>", both);
+            Assert.Contains("CC:</span>&nbsp;Carol</div>", both);
+
+            string neither = utils.AddressingZoneHTML(false, false, false, "Me");
+            Assert.DoesNotContain("To:", neither);
+            Assert.DoesNotContain("CC:", neither);
+
+            utils.AddressZone["CC"] = "";
+            Assert.DoesNotContain("CC:", utils.AddressingZoneHTML(true, true, false, "Me"));
+        }
+
+        [Fact]
         public void SplitBlockMailStartsABlockAtEachQuotedMessage()
         {
             List<string> blocks = Utils().splitBlockMail(

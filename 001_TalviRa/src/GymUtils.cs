@@ -1084,6 +1084,14 @@ namespace TalviRa
             AddZone += "<div style='font-size: 13pt; font-weight: bold; font-decoration: underline; border-bottom:1px solid #6666'>" + User + "</div>";
             AddZone += "<div style='font-size: 10pt;'><span style='font-weight: bold; text-decoration:underline;'>Subject:</span>&nbsp;" + HttpUtility.HtmlEncode(AddressZone["Subject"]) + "</div>";
             AddZone += "<div style='font-size: 10pt;'><span style='font-weight: bold; text-decoration:underline;'>From:</span>&nbsp;" + from + ", " + HttpUtility.HtmlEncode(AddressZone["Sent"]) + "</div>";
+            if (cbTo)
+            {
+                AddZone += "<div style='font-size: 10pt;'><span style='font-weight: bold; text-decoration:underline;'>To:</span>&nbsp;" + HttpUtility.HtmlEncode(AddressZone["To"]) + "</div>";
+            }
+            if (cbCC && !string.IsNullOrEmpty(AddressZone["CC"]))
+            {
+                AddZone += "<div style='font-size: 10pt;'><span style='font-weight: bold; text-decoration:underline;'>CC:</span>&nbsp;" + HttpUtility.HtmlEncode(AddressZone["CC"]) + "</div>";
+            }
             AddZone += "</div><br>";
             return AddZone;
         }
