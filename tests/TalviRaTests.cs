@@ -107,6 +107,17 @@ namespace GreenyMail.Tests
         }
 
         [Fact]
+        public void SplitBlockMailAcceptsAHeaderLineAsTheBodysLastLine()
+        {
+            foreach (string last in new[] { "From: Carl Moe", "-----Original Message-----", "On Fri, 13 Nov 2026 at 09:00, Carl Moe <carl@example.org> wrote:" })
+            {
+                List<string> blocks = Utils().splitBlockMail("Hello\r\n" + last, false);
+
+                Assert.Contains(last, string.Concat(blocks));
+            }
+        }
+
+        [Fact]
         public void ShortResponsePlainTextCondensesRunsOfFourHeaderFields()
         {
             GymUtils utils = Utils();

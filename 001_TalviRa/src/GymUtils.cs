@@ -1762,7 +1762,7 @@ namespace TalviRa
                             // The header must be confirmed by the next two lines also matching the
                             // prefix pool, so that a lone "From:" in body text does not start a
                             // block.
-                            if ((i + 1 < lines.Length && checkOutlookprefix(lines[i + 1], check)) || checkOutlookprefix(lines[i + 1], "middle"))
+                            if (i + 1 < lines.Length && (checkOutlookprefix(lines[i + 1], check) || checkOutlookprefix(lines[i + 1], "middle")))
                             {
                                 if ((i + 2 < lines.Length && checkOutlookprefix(lines[i + 2], check)) || checkOutlookprefix(lines[i + 1], "middle"))
                                 {
@@ -1818,7 +1818,7 @@ namespace TalviRa
                             checkAddzone = true;
                         }
 
-                        if (i + 1 < lines.Length && includeFrom(lines[i + 1], "start", poolFrom) || includeFrom(lines[i + 1], "middle", poolFrom))
+                        if (i + 1 < lines.Length && (includeFrom(lines[i + 1], "start", poolFrom) || includeFrom(lines[i + 1], "middle", poolFrom)))
                         {
                             mustPush = true;
                         }
@@ -1834,7 +1834,7 @@ namespace TalviRa
                         result.Add(db);
                         db = "";
                         minLinesInABlockmail++;
-                        if (i + 1 < lines.Length && includeFrom(lines[i + 1], "start", poolFrom) || includeFrom(lines[i + 1], "middle", poolFrom))
+                        if (i + 1 < lines.Length && (includeFrom(lines[i + 1], "start", poolFrom) || includeFrom(lines[i + 1], "middle", poolFrom)))
                         {
                             mustPush = true;
                         }
