@@ -16,6 +16,11 @@ namespace GreenyMail.Tests
 
             Assert.True(core.IsSignature("Best regards\r\nJohn Smith\r\njohn.smith@example.com"));
             Assert.False(core.IsSignature("See you tomorrow for lunch"));
+            // An address, a link and a name with an initial each stay whole and count.
+            Assert.True(core.IsSignature("Jane Doe\r\njane.doe@example.com\r\nhttp://www.example.com"));
+            Assert.True(core.IsSignature("John A. Smith, john@example.com"));
+            // Keywords count as whole words only ("add" is not in "address").
+            Assert.False(core.IsSignature("Please send me your new address"));
         }
 
         [Fact]
@@ -104,6 +109,9 @@ namespace GreenyMail.Tests
             Assert.Contains("Second", blocks[1]);
             Assert.StartsWith("On Mon", blocks[2]);
             Assert.StartsWith("-----Original Message-----", blocks[3]);
+
+            List<string> quoted = Utils().splitBlockMail("Hi\r\n" + Header + "On Mon, Mar 2, 2026 at 9:15 AM, Carol wrote:\r\n> Third\r\n> Fourth", false);
+            Assert.Contains("> Fourth", string.Concat(quoted));
         }
 
         [Fact]
@@ -123,8 +131,8 @@ namespace GreenyMail.Tests
             GymUtils utils = Utils();
 
             Assert.Equal("Hi\r\nFrom: Bob <bob@example.com>, 03/02/2026 04:05 PM\r\nBody",
-                utils.ShortResponsePlainText("Hi\r\n" + Header + "\r\nBody"));
-            Assert.Equal("Hi\r\nFrom: Bob\r\nTo: Alice\r\nBody",
+                utils.ShortResponsePlainText("Hi\r\n" + Header + "Body"));
+            Assert.Equal("Hi\r\nFrom: Bob\r\nTo: Alice\r\n\r\nBody",
                 utils.ShortResponsePlainText("Hi\r\nFrom: Bob\r\nTo: Alice\r\n\r\nBody"));
         }
 
@@ -215,6 +223,20 @@ namespace GreenyMail.Tests
             Assert.Contains("photo.png", html);
         }
 
+        [Fact]
+        public void RemoveLogoFromStartsRemovesEveryImageUpToTheNextFrom()
+        {
+            string html = "<p>Hi</p><p>John Smith</p><img src=\"a.png\"><img src=\"b.png\"><p>From: Bob</p><img src=\"c.png\">";
+            HtmlAgilityPack.HtmlDocument doc = new HtmlAgilityPack.HtmlDocument();
+            doc.LoadHtml(html);
+
+            html = Utils().RemoveLogo(html, new[] { doc.DocumentNode.SelectNodes("//p")[1].StreamPosition });
+
+            Assert.DoesNotContain("a.png", html);
+            Assert.DoesNotContain("b.png", html);
+            Assert.Contains("c.png", html);
+        }
+
         // Layout
 
         [Fact]
@@ -258,15 +280,20 @@ namespace GreenyMail.Tests
                 utils.PrintLastEmailHTML("<div><p>Newest</p><p>-----Original Message-----</p><p>From: Bob</p><p>Old</p></div>"));
             Assert.Equal("<div><p>Newest</p>",
                 utils.PrintLastEmailHTML("<div><p>Newest</p><div>On Mon, Mar 2, 2026, Bob <b>wrote:</b><br></div><blockquote>Old</blockquote></div>"));
+            Assert.Equal("<div><p>Newest</p>",
+                utils.PrintLastEmailHTML("<div><p>Newest</p><div>On Mon, Mar 2, 2026, Bob <b>wrote: </b><br></div><blockquote>Old</blockquote></div>"));
+            // Misnested tags: the parsed markup differs from the source.
+            Assert.Equal("<div><p>Newest</p>",
+                utils.PrintLastEmailHTML("<div><p>Newest</p><div>On Mon, Mar 2, 2026, Bob <i><b>wrote:</i></b><br></div><blockquote>Old</blockquote></div>"));
         }
 
         [Fact]
         public void PrintLastEmailPlainTextKeepsTheFirstBlock()
         {
             GymUtils utils = Utils();
-            utils.bodyOrginal = "Newest\r\nline\r\n\r\n-----Original Message-----\r\n" + Header + "\r\nOld";
+            utils.bodyOrginal = "Newest\r\nline <b>\r\n\r\n-----Original Message-----\r\n" + Header + "\r\nOld";
 
-            Assert.Equal("<BR>Newest<BR>line<BR><BR>", utils.PrintLastEmailPlainText());
+            Assert.Equal("<BR>Newest<BR>line &lt;b&gt;<BR><BR>", utils.PrintLastEmailPlainText());
         }
 
         // The owner's signature
@@ -282,6 +309,19 @@ namespace GreenyMail.Tests
             Assert.DoesNotContain("Sales", html);
             Assert.Contains("<p>From: Bob</p>", html);
             Assert.Contains("<p>Old</p>", html);
+        }
+
+        [Fact]
+        public void QuanotoAlgorithmDeleteHidesLogosFromTheRepeatedSignaturesFirstLine()
+        {
+            GymUtils utils = Utils();
+            utils.htmlOr = "<html><body><div><p>Hi</p><p>John Smith</p><img src=\"logo.png\"><p>Sales</p><p>From: Bob</p><p>Old</p>"
+                + "<p>John Smith</p><img src=\"logo.png\"><p>Sales</p></div></body></html>";
+            utils.bodyOr = "Hi\r\nJohn Smith\r\nSales\r\nFrom: Bob\r\nOld\r\nJohn Smith\r\nSales";
+
+            utils.QuanotoAlgorithm_Delete();
+
+            Assert.Contains("<p>John Smith</p><img src=\"logo.png\" style=\"display: none\"><p>Sales</p>", utils.htmlOr);
         }
 
         [Fact]

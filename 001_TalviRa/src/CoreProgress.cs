@@ -82,9 +82,9 @@ namespace TalviRa
             // The block scores one point per clue and is treated as a signature once the score
             // passes two.
             int checkSignatureCount = 0;
-            // Tokens are split on line breaks, spaces, commas and periods, so no token holds any
-            // of these. A null strItem throws here.
-            List<string> strContentSplit = new List<string>(strItem.Split(new string[] { "\r\n", " ", ",", "." }, StringSplitOptions.RemoveEmptyEntries));
+            // Tokens are split on line breaks and commas, so an address, a link or a name stays
+            // whole in its token. A null strItem throws here.
+            List<string> strContentSplit = new List<string>(strItem.Split(new string[] { "\r\n", "," }, StringSplitOptions.RemoveEmptyEntries));
             // A short block of under 100 tokens already counts as one clue.
             if (strContentSplit.Count < 100)
             {
@@ -94,9 +94,9 @@ namespace TalviRa
             string strContent;
             foreach (var contentEach in strContentSplit)
             {
-                strContent = contentEach;
+                strContent = contentEach.Trim();
                 // Empty tokens are already removed by the split, so this check only skips tokens
-                // made of whitespace other than plain spaces.
+                // made of whitespace.
                 if (strContent.Trim().Equals(string.Empty) || strContent.Trim().Equals("\r\n"))
                 {
                     continue;
@@ -122,14 +122,13 @@ namespace TalviRa
                 }
             }
 
-            // Keywords are searched as case-insensitive substrings of the whole original text, not
-            // of single tokens. Short entries such as "st" or "tel" can therefore match inside
-            // longer words. Each entry adds at most one point, but an entry listed twice, such as
-            // "director", can add two.
+            // Keywords are searched case-insensitively as whole words of the original text, so
+            // short entries such as "st" or "tel" do not match inside longer words. Each entry
+            // adds at most one point, but an entry listed twice, such as "director", can add two.
             foreach (var check in listCheckSignature)
             {
                 strContent = check;
-                if (strItem.ToLower().IndexOf(strContent.ToLower()) >= 0)
+                if (Regex.IsMatch(strItem.ToLower(), @"(?<!\w)" + Regex.Escape(strContent.ToLower()) + @"(?!\w)"))
                 {
                     checkSignatureCount++;
                     continue;
@@ -202,10 +201,9 @@ namespace TalviRa
         /// <returns>bool.</returns>
         private static bool IsAbbreviation(string strAbb)
         {
+            // A capitalised word, an initial and a capitalised word, as in "John A. Smith".
             string pattern = @"[A-Z][a-z]+\s\s?[A-Z][\.]?\s*[A-Z][a-z]";
-            // IgnoreCase makes the [A-Z] and [a-z] classes accept either case, so capitalisation
-            // is not enforced.
-            Regex regex = new Regex(pattern, RegexOptions.IgnoreCase);
+            Regex regex = new Regex(pattern);
             return regex.IsMatch(strAbb);
         }
 

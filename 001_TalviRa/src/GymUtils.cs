@@ -505,9 +505,9 @@ namespace TalviRa
                         content += AddzoneNew;
                     }
 
-                    // Skips the lines already consumed. The loop's own increment then also skips
-                    // the line that ended the run, which is never copied.
-                    i = i + counterTotalBlockString;
+                    // Skips the lines already consumed; the loop's own increment then moves to the
+                    // line that ended the run, which is copied like any other.
+                    i = i + counterTotalBlockString - 1;
                     continue;
                 }
                 else
@@ -855,7 +855,9 @@ namespace TalviRa
                                         blackfrom = HttpUtility.HtmlDecode(PstNode.InnerText);
                                         if (checkXCheck)
                                         {
-                                            xCheck = currentNode_0.NextSibling;
+                                            // The From value is the retained node, so it is not removed.
+                                            xCheck = PstNode.NextSibling;
+                                            listNode.Remove(xCheck);
                                             blackfrom += HttpUtility.HtmlDecode(PstNode.NextSibling.InnerText);
                                         }
                                     }
@@ -1112,6 +1114,7 @@ namespace TalviRa
                     filePath = header;
                     StreamReader read = new StreamReader(filePath);
                     string content = read.ReadToEnd().Trim();
+                    read.Dispose();
                     string[] tmpStr = content.Split(new string[] { "\r\n" }, StringSplitOptions.None);
                     // Multi-line signatures are flattened to one line with spaces, matching how
                     // text nodes are compared below.
@@ -1195,7 +1198,7 @@ namespace TalviRa
             string tmpStr = "";
             List<string> niceIdemail = splitBlockMail(bodyOrginal, false);
             tmpStr = niceIdemail[0];
-            tmpStr = "<BR>" + tmpStr.Replace("\r\n", "<BR>");
+            tmpStr = "<BR>" + HttpUtility.HtmlEncode(tmpStr).Replace("\r\n", "<BR>");
             return tmpStr;
         }
 
@@ -1254,8 +1257,18 @@ namespace TalviRa
                         {
                             currentNode_0 = currentNode_0.ParentNode;
                         }
+                        // As for a forward marker: the first half of the markup is the fallback,
+                        // and no cut happens when neither is found.
                         totalLenth = htmlContent.IndexOf(currentNode_0.OuterHtml.Trim());
-                        htmlContent = htmlContent.Substring(0, totalLenth);
+                        if (totalLenth == -1)
+                        {
+                            tmpElementHtml = currentNode_0.OuterHtml.Substring(0, currentNode_0.OuterHtml.Length / 2);
+                            totalLenth = htmlContent.IndexOf(tmpElementHtml);
+                        }
+                        if (totalLenth > -1)
+                        {
+                            htmlContent = htmlContent.Substring(0, totalLenth);
+                        }
                         break;
                     }
                 }
@@ -1570,6 +1583,7 @@ namespace TalviRa
                     filePath = item;
                     StreamReader read = new StreamReader(filePath);
                     string lineContent = read.ReadToEnd().Trim();
+                    read.Dispose();
                     string[] splittedStr;
                     splittedStr = plaintextcontent.Split(new string[] { lineContent }, StringSplitOptions.None);
                     plaintextcontent = String.Join("", splittedStr);
@@ -1618,7 +1632,7 @@ namespace TalviRa
         public bool checkOnWroteSuffix(string line)
         {
             bool check = false;
-            line.TrimEnd();
+            line = line.TrimEnd();
             line = Regex.Replace(line, @"\s:", @":");
             line = line.Replace("\r\n", "");
             check = loopThrough_arr(suffix, line, "end");
@@ -1857,6 +1871,9 @@ namespace TalviRa
                 else
                     db = db + lines[i] + "\r\n";
             }
+            // A quoted section that runs to the end of the body has not been split yet.
+            if (checkAddzone)
+                lastAddzone = splitBlockMail(tmp_mailBody, true);
             // The last accumulated text goes either to the flagged block or becomes the final
             // block.
             if (conFlag != -1)
@@ -2300,9 +2317,8 @@ namespace TalviRa
             {
                 for (int i = 0; i < htmlNodes.Count; i++)
                 {
-                    // The loop stops once the second-to-last start has its end, so the last start
-                    // keeps an end of 0 and can match no image.
-                    if (check == startStreamPosition.Length - 1)
+                    // The loop stops once every start has its end.
+                    if (check == startStreamPosition.Length)
                     {
                         break;
                     }
@@ -2327,9 +2343,8 @@ namespace TalviRa
             {
                 foreach (HtmlAgilityPack.HtmlNode img in doc.DocumentNode.SelectNodes("//img"))
                 {
-                    // check is not reset per image: after the first image runs through all ranges,
-                    // later images skip the loop.
-                    for (; check < startStreamPosition.Length; check++)
+                    // Each image is tested against every range.
+                    for (check = 0; check < startStreamPosition.Length; check++)
                     {
                         if (img.StreamPosition >= startStreamPosition[check] && img.StreamPosition < logoEndContent[check])
                         {
@@ -3068,7 +3083,6 @@ namespace TalviRa
                         if (savingList[m].ToString().Equals("")) subString += "\r\n";
                         else
                         {
-                            if (firstLineOfSignature.Equals("")) firstLineOfSignature = savingList[m].ToString();
                             subString = subString + savingList[m].ToString() + "\r\n";
                         }
                     }
@@ -3081,6 +3095,8 @@ namespace TalviRa
                         savingList.RemoveAt(savingList.Count - 1);
                         isStop = false;
                     }
+                    // The line just added and kept is the signature's first line so far.
+                    else firstLineOfSignature = tmpS;
                 }
                 if (!isStop)
                 {
