@@ -76,6 +76,14 @@ namespace GreenyMail.Tests
             Assert.Contains("To:</span>&nbsp;Bob Durand</div>", preview);
             Assert.Single(Regex.Matches(preview, "Finance Manager, Example Corp"));
             Assert.DoesNotContain("<img", preview.Substring(preview.IndexOf("Tel +33 1 23 45 67 89")));
+
+            // An inline image whose content id holds a slash and whose name has no dot is saved
+            // in the image folder.
+            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "inline-image.eml"),
+                File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "reply-chain.eml")).Replace("logo@", "logo/1@").Replace("image001.png", "image001"));
+            Print(addIn.Open("inline-image.eml"), "btnPrint");
+            string images = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GreenyMail", "img");
+            Assert.Equal(new[] { Path.Combine(images, "1@example.com") }, Directory.GetFiles(images));
         }
 
         [Fact]
@@ -85,8 +93,8 @@ namespace GreenyMail.Tests
 
             string preview = Print(window, "btnPrint");
             Assert.Contains("<BR>Hi Alice,<BR>", preview);
-            Assert.Contains("<BR>From: Alice Martin <alice@example.com>, 03/03/2026 05:40 PM<BR>", preview);
-            Assert.Contains("<BR>From: Claire Petit <claire@example.org>, 03/03/2026 09:02 AM<BR>", preview);
+            Assert.Contains("<BR>From: Alice Martin &lt;alice@example.com&gt;, 03/03/2026 05:40 PM<BR>", preview);
+            Assert.Contains("<BR>From: Claire Petit &lt;claire@example.org&gt;, 03/03/2026 09:02 AM<BR>", preview);
             Assert.DoesNotContain("Sent:", preview);
             Assert.Single(Regex.Matches(preview, "Office Manager, Example Org"));
 
@@ -135,7 +143,12 @@ namespace GreenyMail.Tests
             Assert.EndsWith("_print.html", all[0]);
             Assert.Contains("From:</span>&nbsp;Bob Durand &lt;bob@example.com&gt;, 03/02/2026 04:05 PM", File.ReadAllText(all[0]));
 
-            string[] last = addIn.Printed(() => addIn.Ui(() => gym.Prints(3)));
+            // Print Last waits for the signature step, which also writes the mail.
+            gym.threadSigAndDis = new Thread(() => Thread.Sleep(2000));
+            gym.threadSigAndDis.Start();
+            bool waited = false;
+            string[] last = addIn.Printed(() => addIn.Ui(() => { gym.Prints(3); waited = !gym.threadSigAndDis.IsAlive; }));
+            Assert.True(waited);
             Assert.Single(last);
             Assert.EndsWith("_print.html", last[0]);
             Assert.Contains("Hi Bob,", File.ReadAllText(last[0]));

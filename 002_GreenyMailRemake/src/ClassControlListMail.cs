@@ -61,9 +61,7 @@ namespace GreenyMail_Remake
                 }
                 else
                 {
-                    // Assumes the log subfolder exists whenever the parent does; if it was
-                    // removed, Delete throws and the recreate is skipped.
-                    Directory.Delete(greenypatch + "\\log", true);
+                    if (Directory.Exists(greenypatch + "\\log")) Directory.Delete(greenypatch + "\\log", true);
                     Directory.CreateDirectory(greenypatch + "\\log");
                 }
             }
@@ -186,7 +184,8 @@ namespace GreenyMail_Remake
             }
             catch (Exception e)
             {
-                log("Active:False   " + mailItem.Subject + "\r\n Exception: " + e.Message);
+                // The active window may hold no mail, so mailItem can be null here.
+                log("Active:False   " + (mailItem != null ? mailItem.Subject : "") + "\r\n Exception: " + e.Message);
             }
         }
 

@@ -399,7 +399,7 @@ namespace GreenyMail_Remake
                 flagPrintNormal = false;
                 
                 if (isPlainText) {
-                    web1.DocumentText = GymUtils.AddressingZoneHTML(ccbDirectAddress, ccbCC, ccbOther, Globals.ThisAddIn.Application.Session.CurrentUser.Name) + "<BR>" + bodyOr.Replace("\r\n", "<BR>");
+                    web1.DocumentText = GymUtils.AddressingZoneHTML(ccbDirectAddress, ccbCC, ccbOther, Globals.ThisAddIn.Application.Session.CurrentUser.Name) + "<BR>" + WebUtility.HtmlEncode(bodyOr).Replace("\r\n", "<BR>");
                 } else {
                     web1.DocumentText = htmlOr;
                 }
@@ -496,8 +496,10 @@ namespace GreenyMail_Remake
             try {
                 logger.Info("PrintLast Begin!");
                 showWait();
-                if (threadFirstSetup.IsAlive) {
-                    threadFirstSetup.Join();
+                // The signature thread writes htmlOr, bodyOr and the mail body; it waits for the
+                // first setup itself.
+                if (threadSigAndDis.IsAlive) {
+                    threadSigAndDis.Join();
                 }
             } catch (Exception e) {
                 logger.Error("8: " + e.Message);
@@ -564,6 +566,7 @@ namespace GreenyMail_Remake
             key.SetValue("margin_right", right);
             key.SetValue("margin_bottom", bottom);
             key.SetValue("margin_left", left);
+            key.Close();
 
             return baseDefault;
         }
@@ -571,6 +574,7 @@ namespace GreenyMail_Remake
         private void RemoveFooterPrint() {
             RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Internet Explorer\\PageSetup", true);
             key.SetValue("footer", "");
+            key.Close();
         }
 
         private void PrintHTML(object sender, WebBrowserDocumentCompletedEventArgs e) {
@@ -637,9 +641,10 @@ namespace GreenyMail_Remake
 
                         string cid = (string)oAttach.PropertyAccessor.GetProperty(PR_ATTACH_CONTENT_ID);
                         if (dict.ContainsKey("cid:" + cid)) {
-                            extension = oAttach.FileName.Substring(oAttach.FileName.IndexOf("."));
+                            extension = Path.GetExtension(oAttach.FileName);
                             dict["cid:" + cid] = extension;
-                            oAttach.SaveAsFile(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\GreenyMail\\img" + "\\" + cid + extension);
+                            // Only the last part of the content id names the file, so it stays in the folder.
+                            oAttach.SaveAsFile(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\GreenyMail\\img" + "\\" + Path.GetFileName(cid) + extension);
                         }
                     }
                 }
@@ -652,7 +657,7 @@ namespace GreenyMail_Remake
                             continue;
                         }
                         if (dict.ContainsKey(link.Attributes["src"].Value)) {
-                            link.Attributes["src"].Value = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\GreenyMail\\img" + "\\" + link.Attributes["src"].Value.Substring("cid:".Length) + dict[link.Attributes["src"].Value];
+                            link.Attributes["src"].Value = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\GreenyMail\\img" + "\\" + Path.GetFileName(link.Attributes["src"].Value.Substring("cid:".Length)) + dict[link.Attributes["src"].Value];
                             listSourceImage.Add(link.Attributes["src"].Value);
                         }
                         if (!GymUtils.imageDictStreamPosition.ContainsKey(link.StreamPosition)) {
@@ -667,14 +672,14 @@ namespace GreenyMail_Remake
                                     Uri result;
                                     var tmp = Uri.TryCreate(link.Attributes["src"].Value, UriKind.Absolute, out result) && (result.Scheme == Uri.UriSchemeHttp || result.Scheme == Uri.UriSchemeHttps);
                                     if (!tmp) {
-                                        var temp1 = new Bitmap(link.Attributes["src"].Value);
-                                        GymUtils.imageDict.Add(link.Attributes["src"].Value, temp1.Width + ";" + temp1.Height);
+                                        using (var temp1 = new Bitmap(link.Attributes["src"].Value))
+                                            GymUtils.imageDict.Add(link.Attributes["src"].Value, temp1.Width + ";" + temp1.Height);
                                     } else {
                                         var req = WebRequest.Create(link.Attributes["src"].Value);
-                                        var resp = req.GetResponse();
-                                        var stream = resp.GetResponseStream();
-                                        var bitmap = new Bitmap(stream);
-                                        GymUtils.imageDict.Add(link.Attributes["src"].Value, bitmap.Width + ";" + bitmap.Height);
+                                        using (var resp = req.GetResponse())
+                                        using (var stream = resp.GetResponseStream())
+                                        using (var bitmap = new Bitmap(stream))
+                                            GymUtils.imageDict.Add(link.Attributes["src"].Value, bitmap.Width + ";" + bitmap.Height);
                                     }
                                 } catch (Exception e) {
                                     logger.Error("GetImages: " + e.Message);

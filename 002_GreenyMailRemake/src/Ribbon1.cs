@@ -34,13 +34,13 @@ namespace GreenyMail_Remake
             try
             {
                 // Looks up the entry for the most recently activated mail; a missing key throws
-                // and is swallowed silently.
+                // and the user is told why nothing prints.
                 gym = ClassControlListMail.listGYM[ClassControlListMail.conversionIndex];
                 gym.Prints(0);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                System.Windows.Forms.MessageBox.Show(ex.Message);
             }finally{
                 // Re-enabled in finally, so the buttons come back even when the lookup or print
                 // fails.
@@ -60,9 +60,9 @@ namespace GreenyMail_Remake
                 // conversation.
                 gym.Prints(2);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                System.Windows.Forms.MessageBox.Show(ex.Message);
             }finally{
                 btnPrint.Enabled = true;
                 btnPrintLast.Enabled = true;

@@ -87,11 +87,11 @@ namespace GreenyMail_Remake
 
         private void btnDefault_Click(object sender, EventArgs e)
         {
-            // Only the two sizes are reset. The other controls are reloaded from their current
-            // settings, and nothing is saved until OK.
-            Properties.Settings.Default.txtMaxSize = "20";
-            Properties.Settings.Default.txtMinSize = "12";
+            // Only the two size boxes are reset. The other controls are reloaded from their current
+            // settings, and nothing is changed until OK.
             LoadOptionAdvance();
+            txtMaxSize.Text = "20";
+            txtMinSize.Text = "12";
         }
 
         private void btnStatictis_Click(object sender, EventArgs e)
