@@ -127,8 +127,7 @@ namespace TalviRa
             // adds at most one point, but an entry listed twice, such as "director", can add two.
             foreach (var check in listCheckSignature)
             {
-                strContent = check;
-                if (Regex.IsMatch(strItem.ToLower(), @"(?<!\w)" + Regex.Escape(strContent.ToLower()) + @"(?!\w)"))
+                if (Regex.IsMatch(strItem.ToLower(), @"(?<!\w)" + Regex.Escape(check.ToLower()) + @"(?!\w)"))
                 {
                     checkSignatureCount++;
                     continue;

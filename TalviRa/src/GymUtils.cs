@@ -121,7 +121,6 @@ namespace TalviRa
                 var mangsrc = new List<string>();
                 var related = new List<string>();
                 var listAlt = new List<string>();
-                var listAll = new List<string>();
                 if (doc.DocumentNode.SelectNodes("//img") == null)
                     return doc.DocumentNode.OuterHtml;
                 string alt;
@@ -449,13 +448,12 @@ namespace TalviRa
         {
             string content = string.Empty;
             string checkSignFirst = "";
-            string fromL, sentL, toL, ccL, subjectL;
-            fromL = ""; sentL = ""; toL = ""; ccL = ""; subjectL = "";
+            string fromL, sentL;
+            fromL = ""; sentL = "";
             string AddzoneNew = string.Empty;
-            int counterTotalBlockString, OPTIONSH;
+            int counterTotalBlockString;
             string[] splitLines = htmlContent.Split(new string[] { "\r\n" }, StringSplitOptions.None);
             counterTotalBlockString = 0;
-            OPTIONSH = 0;
             for (int i = 0; i < splitLines.Length; i++)
             {
                 if ((checkSignFirst = addressZoneStart(splitLines[i])) != "")
@@ -540,16 +538,12 @@ namespace TalviRa
             if (doc.DocumentNode.SelectNodes("//text()") == null)
                 return doc.DocumentNode.OuterHtml;
 
-            string blackfrom, greyfrom, sentL, toL, ccL, subjectL, text;
-            blackfrom = ""; greyfrom = ""; sentL = ""; toL = ""; ccL = ""; subjectL = ""; text = string.Empty;
-            bool isblockquote, isStop;
+            string blackfrom, greyfrom, sentL, text;
+            blackfrom = ""; greyfrom = ""; sentL = ""; text = string.Empty;
+            bool isblockquote;
 
-            string[] signs;
             int counterNumberTrue, position;
-            string[] tmpStrZone;
             string OnwrotePoint;
-            List<string> test = new List<string>();
-            string sentStr = string.Empty;
             string checkSignFirst = string.Empty;
             // The text-node list is requeried on each use because removals change it. Index i then
             // refers to the updated list.
@@ -563,7 +557,6 @@ namespace TalviRa
                     HtmlAgilityPack.HtmlNode currentNode_0 = node;
                     if (node.ParentNode != null && node.ParentNode.Name == "pre")
                     {
-                        HtmlAgilityPack.HtmlNode curNode;
                         List<HtmlAgilityPack.HtmlNode> listNode = new List<HtmlAgilityPack.HtmlNode>();
                         position = 0;
                         counterNumberTrue = 0;
@@ -608,8 +601,7 @@ namespace TalviRa
                                     currentNode_0.InnerHtml = blackfrom.Trim() + ", " + sentL + "\r\n";
                                     foreach (var item in listNode)
                                     {
-                                        curNode = item;
-                                        curNode.Remove();
+                                        item.Remove();
                                     }
                                 }
                                 break;
@@ -618,7 +610,6 @@ namespace TalviRa
                     }
                     else if (node.ParentNode != null && node.ParentNode.Name == "blockquote" && node.NextSibling != null && node.NextSibling.Name == "br")
                     {
-                        HtmlAgilityPack.HtmlNode curNode;
                         List<HtmlAgilityPack.HtmlNode> listNode = new List<HtmlAgilityPack.HtmlNode>();
                         position = 1;
                         counterNumberTrue = 1;
@@ -662,8 +653,7 @@ namespace TalviRa
                                     currentNode_0.InnerHtml = blackfrom.Trim() + ", " + sentL + "\r\n";
                                     foreach (var item in listNode)
                                     {
-                                        curNode = item;
-                                        curNode.Remove();
+                                        item.Remove();
                                     }
                                 }
                                 break;
@@ -673,7 +663,6 @@ namespace TalviRa
                     // Check Gmail Reply        
                     else if (node.ParentNode != null && node.ParentNode.HasAttributes && node.ParentNode.Attributes.Contains("class") && node.ParentNode.Attributes["class"].Value == "gmail_quote")
                     {
-                        HtmlAgilityPack.HtmlNode curNode;
                         List<HtmlAgilityPack.HtmlNode> listNode = new List<HtmlAgilityPack.HtmlNode>();
                         position = 1;
                         counterNumberTrue = 1;
@@ -690,7 +679,6 @@ namespace TalviRa
                             // following <b>/<span> siblings are appended to supply it.
                             if (blackfrom.Substring(blackfrom.IndexOf(":") + 1).Trim() == "")
                             {
-                                int t = 1;
                                 while (currentNode_0.NextSibling != null && (currentNode_0.NextSibling.Name == "b" || currentNode_0.NextSibling.Name == "span"))
                                 {
                                     currentNode_0 = currentNode_0.NextSibling;
@@ -716,7 +704,6 @@ namespace TalviRa
                                     blackfrom = PstNode.InnerText;
                                     if (blackfrom.Substring(blackfrom.IndexOf(":")).Trim() == "")
                                     {
-                                        int o = 1;
                                         while (currentNode_0.NextSibling != null && (currentNode_0.NextSibling.Name == "b" || currentNode_0.NextSibling.Name == "span"))
                                         {
                                             currentNode_0 = currentNode_0.NextSibling;
@@ -745,8 +732,7 @@ namespace TalviRa
                                     currentNode_0.InnerHtml = blackfrom.Trim() + ", " + sentL + "\r\n";
                                     foreach (var item in listNode)
                                     {
-                                        curNode = item;
-                                        curNode.Remove();
+                                        item.Remove();
                                     }
                                 }
                                 break;
@@ -771,13 +757,12 @@ namespace TalviRa
                             {
                                 string tmpStrS = string.Empty;
                                 counterNumberTrue = 0;
-                                foreach (HtmlAgilityPack.HtmlNode recursion in node2.ChildNodes)
+                                foreach (HtmlAgilityPack.HtmlNode child in node2.ChildNodes)
                                 {
-                                    HtmlAgilityPack.HtmlNode abcd = recursion;
-                                    tmpStrS = abcd.InnerText.Trim();
+                                    tmpStrS = child.InnerText.Trim();
                                     text += tmpStrS;
                                     if (includeFrom(tmpStrS, "start", poolFrom) || includeDate(tmpStrS, "start", poolDate) || includeTo(tmpStrS, "start", poolTo) ||
-                                        includeCC(abcd.InnerText.Trim(), "start", poolCC) || includeSubject(tmpStrS, "start", poolSubject))
+                                        includeCC(child.InnerText.Trim(), "start", poolCC) || includeSubject(tmpStrS, "start", poolSubject))
                                     {
                                         counterNumberTrue++;
                                     }
@@ -794,7 +779,6 @@ namespace TalviRa
                         }
                         else
                         {
-                            HtmlAgilityPack.HtmlNode curNode;
                             List<HtmlAgilityPack.HtmlNode> listNode = new List<HtmlAgilityPack.HtmlNode>();
                             List<HtmlAgilityPack.HtmlNode> listBrNode = new List<HtmlAgilityPack.HtmlNode>();
                             position = 1;
@@ -892,13 +876,11 @@ namespace TalviRa
                                         xCheck.InnerHtml = (xCheck.InnerText + ", " + sentL);
                                         foreach (var item in listNode)
                                         {
-                                            curNode = item;
-                                            curNode.Remove();
+                                            item.Remove();
                                         }
                                         foreach (var item in listBrNode)
                                         {
-                                            curNode = item;
-                                            curNode.Remove();
+                                            item.Remove();
                                         }
                                     }
                                     break;
@@ -987,9 +969,8 @@ namespace TalviRa
                             // recognized field resets it, so runs of unrelated nodes end the
                             // search.
                             int counter = 20;
-                            foreach (HtmlAgilityPack.HtmlNode item in currentNode_0.ChildNodes)
+                            foreach (HtmlAgilityPack.HtmlNode PstNode in currentNode_0.ChildNodes)
                             {
-                                HtmlAgilityPack.HtmlNode PstNode = item;
                                 if (counter == 0)
                                 {
                                     break;
@@ -1108,10 +1089,9 @@ namespace TalviRa
             try
             {
                 List<string> POOL = new List<string>();
-                int tmp = 0; string filePath;
-                foreach (string header in filePaths)
+                int tmp = 0;
+                foreach (string filePath in filePaths)
                 {
-                    filePath = header;
                     StreamReader read = new StreamReader(filePath);
                     string content = read.ReadToEnd().Trim();
                     read.Dispose();
@@ -1213,15 +1193,13 @@ namespace TalviRa
             doc.LoadHtml(htmlContent);
             HtmlAgilityPack.HtmlNode node;
             int totalLenth = 0;
-            int counterNumberTrue, counterSecond;
+            int counterSecond;
             bool isDetectDateTo = false;
-            bool confirmCase = false;
             string tmpElementHtml;
             int counter = 0;
             while (counter < doc.DocumentNode.SelectNodes("//text()|//br").Count)
             {
                 HtmlAgilityPack.HtmlNode currentNode_0 = doc.DocumentNode.SelectNodes("//text()|//br")[counter];
-                string tmpIndexOf;
                 if (checkOriginalForward(currentNode_0.InnerText.Trim()))
                 {
                     // The node's own markup can differ from the source after parsing. Its first
@@ -1576,16 +1554,12 @@ namespace TalviRa
         {
             try
             {
-                List<string> POOL = new List<string>();
-                string filePath;
-                foreach (string item in filePaths)
+                foreach (string filePath in filePaths)
                 {
-                    filePath = item;
                     StreamReader read = new StreamReader(filePath);
                     string lineContent = read.ReadToEnd().Trim();
                     read.Dispose();
-                    string[] splittedStr;
-                    splittedStr = plaintextcontent.Split(new string[] { lineContent }, StringSplitOptions.None);
+                    string[] splittedStr = plaintextcontent.Split(new string[] { lineContent }, StringSplitOptions.None);
                     plaintextcontent = String.Join("", splittedStr);
                 }
                 return plaintextcontent;
@@ -1972,9 +1946,6 @@ namespace TalviRa
                         break;
                     case 3:
                         tmpPlaintextContent = tmpProcess.Split(new string[] { tmpStrRP }, StringSplitOptions.None);
-                        // Split always returns at least one element, so the array length is at
-                        // least zero.
-                        string[] listFinal = new string[tmpPlaintextContent.Length - 1];
                         if (tmpPlaintextContent.Length >= 2)
                         {
                             tmpProcess = tmpPlaintextContent[0] + tmpPlaintextContent[1];
@@ -2024,10 +1995,8 @@ namespace TalviRa
         {
             HtmlAgilityPack.HtmlDocument doc = new HtmlAgilityPack.HtmlDocument();
             doc.LoadHtml(htmlContent);
-            HtmlAgilityPack.HtmlNode node;
-            foreach (HtmlAgilityPack.HtmlNode inode in doc.DocumentNode.SelectNodes("//body"))
+            foreach (HtmlAgilityPack.HtmlNode node in doc.DocumentNode.SelectNodes("//body"))
             {
-                node = inode;
                 if (node.Attributes["bgcolor"] != null)
                 {
                     node.Attributes["bgcolor"].Value = "#ffffff";
@@ -2073,9 +2042,8 @@ namespace TalviRa
             listnode = doc.DocumentNode.SelectNodes("//title");
             if (listnode != null)
             {
-                foreach (HtmlAgilityPack.HtmlNode inode in listnode)
+                foreach (HtmlAgilityPack.HtmlNode node in listnode)
                 {
-                    node = inode;
                     node.Remove();
                 }
             }
@@ -2210,7 +2178,6 @@ namespace TalviRa
                 var mangsrc = new List<string>();
                 var related = new List<string>();
                 var listAlt = new List<string>();
-                var listAll = new List<string>();
                 if (doc.DocumentNode.SelectNodes("//img") == null)
                     return doc.DocumentNode.OuterHtml;
                 for (int i = 0; i < doc.DocumentNode.SelectNodes("//img").Count; i++)
@@ -2261,7 +2228,6 @@ namespace TalviRa
             HtmlAgilityPack.HtmlDocument doc = new HtmlAgilityPack.HtmlDocument();
             doc.LoadHtml(htmlOr);
             var nodes = doc.DocumentNode.SelectNodes("//text() | //img");
-            bool findblackmail = false;
             foreach (HtmlAgilityPack.HtmlNode node in nodes)
             {
                 if (node.Name.Equals("#text"))
@@ -2284,7 +2250,6 @@ namespace TalviRa
                             // Text that does not continue the match resets the remaining part to
                             // the whole line.
                             StartContent = Regex.Replace(startContent, @"\s", "");
-                            findblackmail = false;
                         }
                     }
 
@@ -2505,8 +2470,7 @@ namespace TalviRa
             {
                 foreach (HtmlAgilityPack.HtmlNode node1aa in doc.DocumentNode.SelectNodes("//a"))
                 {
-                    string node1 = node1aa.InnerHtml;
-                    strBuilder.Replace(node1aa.OuterHtml, node1);
+                    strBuilder.Replace(node1aa.OuterHtml, node1aa.InnerHtml);
                 }
             }
             return strBuilder.ToString();
@@ -2547,8 +2511,7 @@ namespace TalviRa
                 // left empty without it.
                 foreach (HtmlAgilityPack.HtmlNode node1aa in doc.DocumentNode.SelectNodes("//p | //text()"))
                 {
-                    HtmlAgilityPack.HtmlNode node2aa = node1aa;
-                    HtmlAgilityPack.HtmlNode iTmpNode = node2aa;
+                    HtmlAgilityPack.HtmlNode iTmpNode = node1aa;
                     string cleanText = iTmpNode.InnerText.Trim();
                     // Acts only on nodes whose entire text is the marker, so a node mixing the
                     // marker with real text is kept.
@@ -2624,12 +2587,10 @@ namespace TalviRa
                 // first pass.
                 foreach (HtmlAgilityPack.HtmlNode node1aa in doc.DocumentNode.SelectNodes("//text()"))
                 {
-                    HtmlAgilityPack.HtmlNode node2aa = node1aa;
-                    HtmlAgilityPack.HtmlNode iTmpNode = node2aa;
-                    string cleanText = iTmpNode.InnerText.Trim().Replace("#REMOVEDNODECONTENT#", "");
+                    string cleanText = node1aa.InnerText.Trim().Replace("#REMOVEDNODECONTENT#", "");
                     if (cleanText.Equals(""))
                     {
-                        iTmpNode.Remove();
+                        node1aa.Remove();
                     }
                 }
 
@@ -2736,29 +2697,26 @@ namespace TalviRa
             doc.LoadHtml(htmlOr);
 
             int bankey = 0;
-            HtmlAgilityPack.HtmlNode node;
             try
             {
                 try
                 {
-                    foreach (HtmlAgilityPack.HtmlNode inode in doc.DocumentNode.SelectNodes("//body"))
+                    foreach (HtmlAgilityPack.HtmlNode node in doc.DocumentNode.SelectNodes("//body"))
                     {
-                        node = inode;
                         node.Attributes.Add("style", "width: 100%; display:block; word-wrap: break-word;");
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {/*Nothing*/}
 
                 try
                 {
-                    foreach (HtmlAgilityPack.HtmlNode inode in doc.DocumentNode.SelectNodes("//div[@class='WordSection1']"))
+                    foreach (HtmlAgilityPack.HtmlNode node in doc.DocumentNode.SelectNodes("//div[@class='WordSection1']"))
                     {
-                        node = inode;
                         node.Attributes.Add("style", "width:98%;");
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {/*Nothing*/}
 
                 foreach (HtmlAgilityPack.HtmlNode inode in doc.DocumentNode.SelectNodes("//p"))
@@ -2793,9 +2751,8 @@ namespace TalviRa
                 bankey = 0;
                 if (percent.Equals("50"))
                 {
-                    foreach (HtmlAgilityPack.HtmlNode a_node in doc.DocumentNode.SelectNodes("//br"))
+                    foreach (HtmlAgilityPack.HtmlNode node in doc.DocumentNode.SelectNodes("//br"))
                     {
-                        node = a_node;
                         HtmlAgilityPack.HtmlNode tmp = node;
                         try
                         {
@@ -2804,7 +2761,7 @@ namespace TalviRa
                                 tmp = tmp.NextSibling;
                             }
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {/*Nothing*/}
 
                         if (tmp.NextSibling != null)
@@ -2825,9 +2782,8 @@ namespace TalviRa
                 }
                 else if (percent.Equals("100"))
                 {
-                    foreach (HtmlAgilityPack.HtmlNode a_node in doc.DocumentNode.SelectNodes("//br")) // Trim all blank
+                    foreach (HtmlAgilityPack.HtmlNode node in doc.DocumentNode.SelectNodes("//br")) // Trim all blank
                     {
-                        node = a_node;
                         try
                         {
                             while (node.NextSibling.Name.Equals("br") || node.NextSibling.OuterHtml.Trim().Equals(""))
@@ -2835,20 +2791,19 @@ namespace TalviRa
                                 node.NextSibling.Remove();
                             }
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {/*Nothing*/}
                     }
                 }
 
-                foreach (HtmlAgilityPack.HtmlNode inode in doc.DocumentNode.SelectNodes("//table"))
+                foreach (HtmlAgilityPack.HtmlNode node in doc.DocumentNode.SelectNodes("//table"))
                 {
-                    node = inode;
                     if (node.Attributes.Contains("align"))
                         node.Attributes.Remove("align");
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {/*Nothing*/}
             return doc.DocumentNode.OuterHtml;
         }
@@ -2977,9 +2932,6 @@ namespace TalviRa
 
                 int find_position = 0;
 
-                // This created node is never inserted; the marker text is written into each
-                // matched node below and cleared later by removeContentTerm.
-                HtmlAgilityPack.HtmlNode TCode = HtmlAgilityPack.HtmlNode.CreateNode("#REMOVEDNODECONTENT#");
                 foreach (HtmlAgilityPack.HtmlNode childnode1 in doc.DocumentNode.SelectNodes("//text()"))
                 {
                     HtmlAgilityPack.HtmlNode node = childnode1;
@@ -3021,12 +2973,10 @@ namespace TalviRa
             Thuansignature = "";
             Thuandisclaimer = "";
             List<string> tmp = splitBlockMail(bodyOr, false);
-            string k;
             string forWrite = "";
             for (int q = 0; q < tmp.Count; q++)
             {
-                k = tmp[q];
-                QuanotoDisSign_RemoveEachBlock(k.TrimEnd(), "##########################" + "\r\n" + "Block Mail thu " + (q + 1) + "\r\n");
+                QuanotoDisSign_RemoveEachBlock(tmp[q].TrimEnd(), "##########################" + "\r\n" + "Block Mail thu " + (q + 1) + "\r\n");
 
                 forWrite = forWrite + "\r\n" + "##########################" + "\r\n" + "Block Mail thu " + (q + 1) + "\r\n" + tmp[q].Replace("\r\n", "\\r\\n");
             }
@@ -3566,12 +3516,10 @@ namespace TalviRa
         {
             bool check = false;
             int timesOfContentInBlock = 0;
-            string tmpSTr;
             // Requires the block to be present in bodyOr; IndexOf -1 would make Remove throw.
             int indexx = bodyOr.IndexOf(blockmail);
             string tmpStr = bodyOr.Remove(indexx, blockmail.Length);
-            tmpSTr = tmpStr;
-            string[] splitBlock = tmpSTr.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+            string[] splitBlock = tmpStr.Split(new string[] { "\r\n" }, StringSplitOptions.None);
 
             for (int k = splitBlock.Length - 1; k > 0; k--)
             {
@@ -3680,11 +3628,9 @@ namespace TalviRa
             if (!check)
             {
                 string[] tmpArr = tmpStr.Split(' ');
-                string key;
                 int totalWordCount;
-                foreach (string tmpKey in tmpArr)
+                foreach (string key in tmpArr)
                 {
-                    key = tmpKey;
                     totalWordCount = 0;
                     if (!key.Equals(""))
                     {
@@ -3803,14 +3749,13 @@ namespace TalviRa
             {
                 List<char> charlist = new List<char>();
                 charlist = content.ToList<char>();
-                int count1, count2, currentCount;
+                int count2, currentCount;
                 for (int index = 2; index < charlist.Count; index++)
                 {
                     currentCount = Convert.ToInt32(charlist.ElementAt(index));
                     count2 = Convert.ToInt32(charlist.ElementAt(index - 1));
                     if (currentCount == 10 || count2 == 13)
                     {
-                        count1 = Convert.ToInt32(charlist.ElementAt(index - 2));
                         if (currentCount == 160 || currentCount == 32)
                         {
                             charlist.RemoveAt(index - 2);
