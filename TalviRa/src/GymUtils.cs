@@ -2341,7 +2341,7 @@ namespace TalviRa
             // zone are signature logos.
             for (int i = 0; i < htmlNodes.Count; i++)
             {
-                HtmlAgilityPack.HtmlTextNode node = (HtmlAgilityPack.HtmlTextNode)htmlNodes[i];
+                HtmlAgilityPack.HtmlNode node = htmlNodes[i];
                 string text = node.InnerText.Trim();
                 if (includeFrom(text, "start", poolFrom) || text.StartsWith("--- On") || text.StartsWith("-----Original Message-----") || i == htmlNodes.Count - 1)
                 {
@@ -3030,10 +3030,10 @@ namespace TalviRa
                     subString = "";
                     for (int m = 0; m < savingList.Count; m++)
                     {
-                        if (savingList[m].ToString().Equals("")) subString += "\r\n";
+                        if (savingList[m].Equals("")) subString += "\r\n";
                         else
                         {
-                            subString = subString + savingList[m].ToString() + "\r\n";
+                            subString = subString + savingList[m] + "\r\n";
                         }
                     }
                     savingList.Reverse();
@@ -3061,8 +3061,8 @@ namespace TalviRa
                 subString = "";
                 for (int m = 0; m < savingList.Count; m++)
                 {
-                    if (savingList[m].ToString().Equals("")) subString += "\r\n";
-                    else subString = subString + savingList[m].ToString() + "\r\n";
+                    if (savingList[m].Equals("")) subString += "\r\n";
+                    else subString = subString + savingList[m] + "\r\n";
                 }
                 if (!isPlainText)
                 {
@@ -3121,8 +3121,8 @@ namespace TalviRa
             string removeStrFinal = "";
             for (int j = 0; j < savingList.Count; j++)
             {
-                if (savingList[j].ToString().Equals("")) removeStrFinal += "\r\n";
-                else removeStrFinal = removeStrFinal + savingList[j].ToString() + "\r\n";
+                if (savingList[j].Equals("")) removeStrFinal += "\r\n";
+                else removeStrFinal = removeStrFinal + savingList[j] + "\r\n";
             }
 
             QuanotoDisclaimerSignature = QuanotoDisclaimerSignature + title + removeStrFinal + "\r\n";
@@ -3167,7 +3167,7 @@ namespace TalviRa
                             isStop = false;
                             for (int j = 0; j < savingList.Count; j++)
                             {
-                                if (savingList[j].ToString().Equals(tmpS))
+                                if (savingList[j].Equals(tmpS))
                                 {
                                     isStop = true;
                                     break;
@@ -3187,8 +3187,8 @@ namespace TalviRa
             string removeStrFinal = "";
             for (int j = 0; j < savingList.Count; j++)
             {
-                if (savingList[j].ToString().Equals("")) removeStrFinal += "\r\n";
-                else removeStrFinal = removeStrFinal + savingList[j].ToString() + "\r\n";
+                if (savingList[j].Equals("")) removeStrFinal += "\r\n";
+                else removeStrFinal = removeStrFinal + savingList[j] + "\r\n";
             }
             if (check)
             {
@@ -3242,8 +3242,8 @@ namespace TalviRa
             string removeStrFinal = "";
             for (int j = 0; j < savingList2.Count; j++)
             {
-                if (savingList2[j].ToString().Equals("")) removeStrFinal += "\r\n";
-                else removeStrFinal = removeStrFinal + savingList2[j].ToString() + "\r\n";
+                if (savingList2[j].Equals("")) removeStrFinal += "\r\n";
+                else removeStrFinal = removeStrFinal + savingList2[j] + "\r\n";
             }
             Thuansignature = Thuansignature + title + removeStrFinal + "\r\n";
         }
@@ -3370,8 +3370,8 @@ namespace TalviRa
                     string abc = "";
                     for (int i = 0; i < holdSignature.Count; i++)
                     {
-                        if (holdSignature[i].ToString().Equals("")) abc += "\r\n";
-                        else abc = abc + holdSignature[i].ToString() + "\r\n";
+                        if (holdSignature[i].Equals("")) abc += "\r\n";
+                        else abc = abc + holdSignature[i] + "\r\n";
                     }
 
 
@@ -3415,7 +3415,7 @@ namespace TalviRa
                         Thuandisclaimer = Thuandisclaimer + title + "\r\n";
                         for (int i = 0; i < saveTest.Count; i++)
                         {
-                            Thuandisclaimer = Thuandisclaimer + saveTest[i].ToString() + "\r\n";
+                            Thuandisclaimer = Thuandisclaimer + saveTest[i] + "\r\n";
                         }
                         saveTest.Clear();
                         break;
@@ -3937,7 +3937,7 @@ namespace TalviRa
                         }
                         else
                         {
-                            result += ", " + (string)item.Value;
+                            result += ", " + item.Value;
                         }
                     }
                 }
@@ -3945,7 +3945,7 @@ namespace TalviRa
                 {
                     // The key is disposed in finally so it is released even if building the string
                     // throws.
-                    if (key != null) ((IDisposable)key).Dispose();
+                    if (key != null) key.Dispose();
                 }
             }
             if (result.Equals(string.Empty))
