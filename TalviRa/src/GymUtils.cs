@@ -118,7 +118,7 @@ namespace TalviRa
             try
             {
                 doc.LoadHtml(htmlContent);
-                var mangsrc = new List<string>();
+                var sources = new List<string>();
                 var related = new List<string>();
                 var listAlt = new List<string>();
                 if (doc.DocumentNode.SelectNodes("//img") == null)
@@ -138,25 +138,25 @@ namespace TalviRa
                     {
                         clearVCardImage(node);
                     }
-                    else if (mangsrc.Contains(node.Attributes["src"].Value))
+                    else if (sources.Contains(node.Attributes["src"].Value))
                     {
                         related.Add(node.Attributes["src"].Value);
-                        listAlt.RemoveAt(mangsrc.IndexOf(node.Attributes["src"].Value));
-                        mangsrc.Remove(node.Attributes["src"].Value);
+                        listAlt.RemoveAt(sources.IndexOf(node.Attributes["src"].Value));
+                        sources.Remove(node.Attributes["src"].Value);
                         clearVCardImage(node);
                     }
                     else
                     {
-                        // listAlt holds one key for each src in mangsrc, empty for an image without
+                        // listAlt holds one key for each src in sources, empty for an image without
                         // alt, so a key's index is also its src's index.
                         if (!alt.Equals(string.Empty) && listAlt.Contains(alt))
                         {
-                            related.Add(mangsrc[listAlt.IndexOf(alt)]);
+                            related.Add(sources[listAlt.IndexOf(alt)]);
                             clearVCardImage(node);
                         }
                         else
                         {
-                            mangsrc.Add(node.Attributes["src"].Value);
+                            sources.Add(node.Attributes["src"].Value);
                             listAlt.Add(alt);
                         }
                     }
@@ -543,7 +543,7 @@ namespace TalviRa
             bool isblockquote;
 
             int counterNumberTrue, position;
-            string OnwrotePoint;
+            string summary;
             string checkSignFirst = string.Empty;
             // The text-node list is requeried on each use because removals change it. Index i then
             // refers to the updated list.
@@ -771,9 +771,9 @@ namespace TalviRa
                                 // rows carry recognized header fields.
                                 if (counterNumberTrue >= 4)
                                 {
-                                    OnwrotePoint = extractAddZone(text, blockmail_signs_full(), poolDate, poolFrom);
-                                    OnwrotePoint = "<div style='font-size: 10pt; font-family: Tahoma, Geneva, sans-serif;'>" + OnwrotePoint + "</div>";
-                                    node2.InnerHtml = OnwrotePoint;
+                                    summary = extractAddZone(text, blockmail_signs_full(), poolDate, poolFrom);
+                                    summary = "<div style='font-size: 10pt; font-family: Tahoma, Geneva, sans-serif;'>" + summary + "</div>";
+                                    node2.InnerHtml = summary;
                                 }
                             }
                         }
@@ -908,7 +908,7 @@ namespace TalviRa
                         text = node.InnerText + node.NextSibling.InnerText + node.NextSibling.NextSibling.InnerText;
                         node.NextSibling.Remove();
                         node.NextSibling.Remove();
-                        OnwrotePoint = extractAddZone(text, blockmail_signs_full(), poolDate, poolFrom);
+                        summary = extractAddZone(text, blockmail_signs_full(), poolDate, poolFrom);
                         if (node.Attributes.Contains("style"))
                         {
                             node.Attributes["style"].Value = "font-size: 10pt; font-family: Tahoma, Geneva, sans-serif;";
@@ -917,7 +917,7 @@ namespace TalviRa
                         {
                             node.Attributes.Add("style", "font-size: 10pt; font-family: Tahoma, Geneva, sans-serif;");
                         }
-                        node.InnerHtml = OnwrotePoint;
+                        node.InnerHtml = summary;
                     }
                     else
                     {
@@ -961,7 +961,7 @@ namespace TalviRa
                         if (isblockquote)
                         {
                             text = "";
-                            string fillterNode = currentNode_0.InnerHtml;
+                            string restHtml = currentNode_0.InnerHtml;
                             counterNumberTrue = 0;
                             int totalLenthBR = 0;
                             isblockquote = false;
@@ -1014,13 +1014,13 @@ namespace TalviRa
                             if (counter != 0)
                             {
 
-                                OnwrotePoint = extractAddZone(text, blockmail_signs_full(), poolDate, poolFrom);
-                                string HRN = string.Empty;
+                                summary = extractAddZone(text, blockmail_signs_full(), poolDate, poolFrom);
+                                string rule = string.Empty;
                                 // A horizontal rule or top border in the original header is kept
                                 // as a single <hr> above the summary.
                                 if (Regex.IsMatch(currentNode_0.InnerHtml, @".*<hr.*>") || currentNode_0.InnerHtml.IndexOf("border-top") > -1)
                                 {
-                                    HRN = "<hr size='1'>";
+                                    rule = "<hr size='1'>";
                                 }
                                 if (currentNode_0.OriginalName == "p")
                                 {
@@ -1035,13 +1035,13 @@ namespace TalviRa
                                 }
                                 else
                                 {
-                                    OnwrotePoint = HRN + "<div style='font-size: 10pt; font-family: Tahoma, Geneva, sans-serif;'>" + OnwrotePoint + "</div>";
+                                    summary = rule + "<div style='font-size: 10pt; font-family: Tahoma, Geneva, sans-serif;'>" + summary + "</div>";
                                 }
                                 // totalLenthBR is the summed outer length of the header nodes.
                                 // Cutting that many characters from the original inner HTML keeps
                                 // only what followed the header.
-                                fillterNode = fillterNode.Substring(totalLenthBR);
-                                currentNode_0.InnerHtml = OnwrotePoint + fillterNode;
+                                restHtml = restHtml.Substring(totalLenthBR);
+                                currentNode_0.InnerHtml = summary + restHtml;
                                 // Trailing siblings that are empty after decoding are removed so
                                 // the summary is not followed by blank space.
                                 while (currentNode_0.NextSibling != null && HttpUtility.HtmlDecode(currentNode_0.NextSibling.InnerText).Trim().Equals(""))
@@ -1088,7 +1088,7 @@ namespace TalviRa
         {
             try
             {
-                List<string> POOL = new List<string>();
+                List<string> signatures = new List<string>();
                 int tmp = 0;
                 foreach (string filePath in filePaths)
                 {
@@ -1104,10 +1104,10 @@ namespace TalviRa
                         {
                             if (body.IndexOf(tmpStr[1], tmp) > -1)
                             {
-                                POOL.Add(content.Replace("\r\n", " "));
+                                signatures.Add(content.Replace("\r\n", " "));
                             }
                         }
-                        else POOL.Add(content.Replace("\r\n", " "));
+                        else signatures.Add(content.Replace("\r\n", " "));
                     }
                 }
                 HtmlAgilityPack.HtmlDocument doc = new HtmlAgilityPack.HtmlDocument();
@@ -1121,16 +1121,16 @@ namespace TalviRa
                     bool check = false;
                     if (node.InnerText.Trim().Length > 0)
                     {
-                        for (int j = 0; j < POOL.Count; j++)
+                        for (int j = 0; j < signatures.Count; j++)
                         {
-                            if (POOL[j] == node.InnerText.Trim())
+                            if (signatures[j] == node.InnerText.Trim())
                             {
                                 check = true;
                             }
-                            else if (POOL[j].StartsWith(node.InnerText.Trim()))
+                            else if (signatures[j].StartsWith(node.InnerText.Trim()))
                             {
                                 if (i + 1 < doc.DocumentNode.SelectNodes("//text()").Count)
-                                    if (POOL[j].StartsWith(node.InnerText.Trim() + doc.DocumentNode.SelectNodes("//text()")[i + 1].InnerText.Trim()))
+                                    if (signatures[j].StartsWith(node.InnerText.Trim() + doc.DocumentNode.SelectNodes("//text()")[i + 1].InnerText.Trim()))
                                     {
                                         check = true;
                                     }
@@ -1176,8 +1176,8 @@ namespace TalviRa
         {
 
             string tmpStr = "";
-            List<string> niceIdemail = splitBlockMail(bodyOrginal, false);
-            tmpStr = niceIdemail[0];
+            List<string> blocks = splitBlockMail(bodyOrginal, false);
+            tmpStr = blocks[0];
             tmpStr = "<BR>" + HttpUtility.HtmlEncode(tmpStr).Replace("\r\n", "<BR>");
             return tmpStr;
         }
@@ -1619,11 +1619,11 @@ namespace TalviRa
         /// </summary>
         public bool checkGmailReply(string line)
         {
-            string[] sparate = line.Split(' ');
+            string[] words = line.Split(' ');
             bool check = false;
-            if (!(sparate[0].Length > 10 || (sparate[0].Split('/').Length != 3)))
+            if (!(words[0].Length > 10 || (words[0].Split('/').Length != 3)))
             {
-                if (!(sparate[sparate.Length-1].IndexOf("@") == -1))
+                if (!(words[words.Length-1].IndexOf("@") == -1))
                     check = true;
             }
             return check;
@@ -1718,18 +1718,18 @@ namespace TalviRa
         /// Gmail-style date line, or a forward marker. Every line is kept, including the line that
         /// triggered the split.
         /// </summary>
-        public List<string> splitBlockMail(string mailBody, bool dequi)
+        public List<string> splitBlockMail(string mailBody, bool quoted)
         {
             string[] lines = mailBody.Split(new string[] { "\r\n" }, StringSplitOptions.None);
             int minLinesInABlockmail = 0; string check = string.Empty;
-            string db = ""; string line = ""; int conFlag = -1; bool mustPush = false;
+            string block = ""; string line = ""; int conFlag = -1; bool mustPush = false;
             List<string> result = new List<string>();
             List<string> lastAddzone = new List<string>();
             bool checkAddzone = false;
             string tmp_mailBody = "";
             for (int i = 0; i < lines.Length; i++)
             {
-                if (dequi)
+                if (quoted)
                 {
                     // In quoted mode only lines starting with ">" update line; other lines reuse
                     // the previous value.
@@ -1754,8 +1754,8 @@ namespace TalviRa
                             {
                                 if ((i + 2 < lines.Length && checkOutlookprefix(lines[i + 2], check)) || checkOutlookprefix(lines[i + 1], "middle"))
                                 {
-                                    result.Add(db);
-                                    db = "";
+                                    result.Add(block);
+                                    block = "";
                                     minLinesInABlockmail++;
                                 }
                             }
@@ -1771,8 +1771,8 @@ namespace TalviRa
                             {
                                 if (i + 2 < lines.Length && checkOutlookprefix(lines[i + 2], check))
                                 {
-                                    result.Add(db);
-                                    db = "";
+                                    result.Add(block);
+                                    block = "";
                                     minLinesInABlockmail++;
                                 }
                             }
@@ -1781,8 +1781,8 @@ namespace TalviRa
                     }
                     else if (checkOnwrote(line))
                     {
-                        result.Add(db);
-                        db = "";
+                        result.Add(block);
+                        block = "";
                         minLinesInABlockmail++;
                         // The block just closed being empty, or a header two lines above, marks an
                         // "On ... wrote" that introduces a ">"-quoted history.
@@ -1796,7 +1796,7 @@ namespace TalviRa
                         }
                         var isCorrect = (i + 1 < lines.Length && lines[i + 1].StartsWith(">"));
                         // Quoted lines after this point are gathered into tmp_mailBody and split
-                        // recursively with dequi set. Their blocks are appended after all
+                        // recursively with quoted set. Their blocks are appended after all
                         // top-level blocks.
                         if (blnCorrect && isCorrect)
                         {
@@ -1813,14 +1813,14 @@ namespace TalviRa
                     }
                     else if (checkGmailReply(line))
                     {
-                        result.Add(db);
-                        db = "";
+                        result.Add(block);
+                        block = "";
                         minLinesInABlockmail++;
                     }
                     else if (checkOriginalForward(line))
                     {
-                        result.Add(db);
-                        db = "";
+                        result.Add(block);
+                        block = "";
                         minLinesInABlockmail++;
                         if (i + 1 < lines.Length && (includeFrom(lines[i + 1], "start", poolFrom) || includeFrom(lines[i + 1], "middle", poolFrom)))
                         {
@@ -1836,14 +1836,14 @@ namespace TalviRa
                     {
 
                         lastAddzone = splitBlockMail(tmp_mailBody, true);
-                        db = lines[i] + "\r\n";
+                        block = lines[i] + "\r\n";
                         checkAddzone = false;
                     }
                     else
                         tmp_mailBody = tmp_mailBody + line + "\r\n";
                 }
                 else
-                    db = db + lines[i] + "\r\n";
+                    block = block + lines[i] + "\r\n";
             }
             // A quoted section that runs to the end of the body has not been split yet.
             if (checkAddzone)
@@ -1851,10 +1851,10 @@ namespace TalviRa
             // The last accumulated text goes either to the flagged block or becomes the final
             // block.
             if (conFlag != -1)
-                result[conFlag] += db;
+                result[conFlag] += block;
             else
-                result.Add(db);
-            db = "";
+                result.Add(block);
+            block = "";
             // Result order is the top-level blocks first, then the blocks parsed from the quoted
             // history.
             IEnumerable<string> lastList = result.Concat(lastAddzone);
@@ -2021,8 +2021,8 @@ namespace TalviRa
             // blanks go.
             for (int i = listnode.Count - 1; i > -1; i--)
             {
-                HtmlAgilityPack.HtmlNode node1aa = listnode[i];
-                string tmp = node1aa.InnerText;
+                HtmlAgilityPack.HtmlNode trailing = listnode[i];
+                string tmp = trailing.InnerText;
                 tmp = HttpUtility.HtmlDecode(tmp);
                 tmp = tmp.Replace("\r\n", "");
                 tmp = tmp.Trim().Replace(" ", "");
@@ -2030,9 +2030,9 @@ namespace TalviRa
                 {
                     // Climbs while the parent holds the same text, so empty wrappers are removed
                     // instead of leaving them behind.
-                    while (node1aa.ParentNode != null && node1aa.ParentNode.InnerText.Trim() == node1aa.InnerText.Trim())
-                        node1aa = node1aa.ParentNode;
-                    node1aa.Remove();
+                    while (trailing.ParentNode != null && trailing.ParentNode.InnerText.Trim() == trailing.InnerText.Trim())
+                        trailing = trailing.ParentNode;
+                    trailing.Remove();
                 }
                 else
                 {
@@ -2072,8 +2072,8 @@ namespace TalviRa
                     if (!node.InnerText.Replace("\r\n", "").Trim().StartsWith("<!--") || !node.InnerText.Replace("\r\n", "").Trim().EndsWith("-->"))
                     {
                         HtmlAgilityPack.HtmlNode tnode = node.ParentNode;
-                        DetailText detailText1a = new DetailText();
-                        detailText1a.text = node.InnerText;
+                        DetailText detailText = new DetailText();
+                        detailText.text = node.InnerText;
 
                         if (tnode.HasAttributes)
                         {
@@ -2093,7 +2093,7 @@ namespace TalviRa
                                             string unitSize = lstTmp[i].Trim().Remove(0, ("font-size:" + fontsize).Length);
 
                                             double dbSize = Double.Parse(fontsize);
-                                            detailText1a.fontSize = dbSize.ToString();
+                                            detailText.fontSize = dbSize.ToString();
                                         }
                                         catch (Exception)
                                         {
@@ -2103,7 +2103,7 @@ namespace TalviRa
                                 }
                             }
                         }
-                        lstDetailText.Add(detailText1a);
+                        lstDetailText.Add(detailText);
                     }
                 }
             }
@@ -2123,16 +2123,16 @@ namespace TalviRa
             try
             {
                 nodeB = HtmlAgilityPack.HtmlNode.CreateNode("<br>");
-                foreach (HtmlAgilityPack.HtmlNode a_node in doc.DocumentNode.SelectNodes("//p"))
+                foreach (HtmlAgilityPack.HtmlNode paragraph in doc.DocumentNode.SelectNodes("//p"))
                 {
-                    if (a_node.InnerText.Trim().Equals("") || a_node.InnerText.Trim().Equals(">"))
+                    if (paragraph.InnerText.Trim().Equals("") || paragraph.InnerText.Trim().Equals(">"))
                     {
                         int check = 0;
-                        if (a_node.HasChildNodes)
+                        if (paragraph.HasChildNodes)
                         {
-                            foreach (HtmlAgilityPack.HtmlNode node1a in a_node.ChildNodes)
+                            foreach (HtmlAgilityPack.HtmlNode child in paragraph.ChildNodes)
                             {
-                                if (node1a.Name.Trim() != "span" && node1a.Name.Trim() != "o:p" && node1a.Name.Trim() != "br")
+                                if (child.Name.Trim() != "span" && child.Name.Trim() != "o:p" && child.Name.Trim() != "br")
                                 {
                                     check = 1;
                                     break;
@@ -2141,12 +2141,12 @@ namespace TalviRa
                         }
                         if (check == 0)
                         {
-                            if (a_node.HasAttributes)
+                            if (paragraph.HasAttributes)
                             {
-                                a_node.Attributes.RemoveAll();
+                                paragraph.Attributes.RemoveAll();
                             }
-                            a_node.Attributes.Add("id", "tabBR");
-                            a_node.RemoveAllChildren();
+                            paragraph.Attributes.Add("id", "tabBR");
+                            paragraph.RemoveAllChildren();
                         }
                     }
                 }
@@ -2175,7 +2175,7 @@ namespace TalviRa
             try
             {
                 doc.LoadHtml(htmlContent);
-                var mangsrc = new List<string>();
+                var sources = new List<string>();
                 var related = new List<string>();
                 var listAlt = new List<string>();
                 if (doc.DocumentNode.SelectNodes("//img") == null)
@@ -2189,10 +2189,10 @@ namespace TalviRa
                         node.Remove();
                         i--;
                     }
-                    else if (mangsrc.Contains(node.Attributes["src"].Value))
+                    else if (sources.Contains(node.Attributes["src"].Value))
                     {
                         related.Add(node.Attributes["src"].Value);
-                        mangsrc.Remove(node.Attributes["src"].Value);
+                        sources.Remove(node.Attributes["src"].Value);
                         listAlt.Remove(alt);
                         node.Remove();
                         i--;
@@ -2201,13 +2201,13 @@ namespace TalviRa
                     {
                         if (listAlt.Contains(alt))
                         {
-                            related.Add(mangsrc[listAlt.IndexOf(alt)]);
+                            related.Add(sources[listAlt.IndexOf(alt)]);
                             node.Remove();
                             i--;
                         }
                         else
                         {
-                            mangsrc.Add(node.Attributes["src"].Value);
+                            sources.Add(node.Attributes["src"].Value);
                             listAlt.Add(alt);
                         }
                     }
@@ -2348,21 +2348,21 @@ namespace TalviRa
                     listlogoEnd.Add(node.StreamPosition);
                     listlogoContent.Add("");
                     listStartContent.Add(0);
-                    int tilfNum;
+                    int lookBack;
                     // imageDict is initialized at construction, so unless a caller sets it to null
                     // the wider look-back of 15 nodes applies.
                     if (imageDict != null)
                     {
-                        tilfNum = 15;
+                        lookBack = 15;
                     }
                     else
                     {
-                        tilfNum = 5;
+                        lookBack = 5;
                     }
                     // Looks back from the ending node. Blank nodes and collected text under 500
                     // characters extend the window by one while the window still fits after index
                     // 0, so mostly-empty stretches do not shorten the look-back.
-                    for (int j = i; j > i - tilfNum; j--)
+                    for (int j = i; j > i - lookBack; j--)
                     {
                         if (j < 0)
                         {
@@ -2370,13 +2370,13 @@ namespace TalviRa
                         }
                         if (htmlNodes[j].InnerText.Trim().Equals(""))
                         {
-                            if (i - tilfNum > 0) tilfNum++;
+                            if (i - lookBack > 0) lookBack++;
                             continue;
                         }
 
                         if (listlogoContent[listlogoContent.Count - 1].Length < 500)
                         {
-                            if (i - tilfNum > 0) tilfNum++;
+                            if (i - lookBack > 0) lookBack++;
                         }
                         listlogoContent[listlogoContent.Count - 1] += htmlNodes[j].InnerText + " ";
                         // Ends up as the stream position of the earliest node collected, which is
@@ -2442,15 +2442,15 @@ namespace TalviRa
             // Scores a line by the total length of disclaimer words it contains. It passes when
             // that reaches a tenth of its length, rounded. For example, an 80-character line needs
             // 8 matched characters, so "confidenti" alone suffices.
-            int lengthOfMatch = 0, total_of_ten_precent = (int)Math.Round((double)line.Length / 10);
+            int lengthOfMatch = 0, tenPercent = (int)Math.Round((double)line.Length / 10);
             bool isConfirmDisclaimer = false;
             for (int i = 0; i < disclaimer_word_bag.Length; i++)
             {
                 if (line.IndexOf(disclaimer_word_bag[i]) != -1)
                     lengthOfMatch += disclaimer_word_bag[i].Length;
-                if (lengthOfMatch >= total_of_ten_precent) break;
+                if (lengthOfMatch >= tenPercent) break;
             }
-            if (lengthOfMatch >= total_of_ten_precent)
+            if (lengthOfMatch >= tenPercent)
                 isConfirmDisclaimer = true;
 
 
@@ -2468,9 +2468,9 @@ namespace TalviRa
             StringBuilder strBuilder = new StringBuilder(doc.DocumentNode.OuterHtml);
             if (doc.DocumentNode.SelectNodes("//a") != null)
             {
-                foreach (HtmlAgilityPack.HtmlNode node1aa in doc.DocumentNode.SelectNodes("//a"))
+                foreach (HtmlAgilityPack.HtmlNode link in doc.DocumentNode.SelectNodes("//a"))
                 {
-                    strBuilder.Replace(node1aa.OuterHtml, node1aa.InnerHtml);
+                    strBuilder.Replace(link.OuterHtml, link.InnerHtml);
                 }
             }
             return strBuilder.ToString();
@@ -2481,11 +2481,11 @@ namespace TalviRa
             doc.LoadHtml(htmlOr);
             if (doc.DocumentNode.SelectNodes("//img") != null)
             {
-                foreach (HtmlAgilityPack.HtmlNode node1aa in doc.DocumentNode.SelectNodes("//img"))
+                foreach (HtmlAgilityPack.HtmlNode img in doc.DocumentNode.SelectNodes("//img"))
                 {
                     try
                     {
-                        node1aa.Attributes["alt"].Value = "";
+                        img.Attributes["alt"].Value = "";
                     }
                     catch (Exception)
                     {/*Hide Error*/}
@@ -2509,9 +2509,9 @@ namespace TalviRa
                 // Collects both paragraphs and text nodes. A node whose only content is the
                 // removal marker is removed together with the chain of ancestors that would be
                 // left empty without it.
-                foreach (HtmlAgilityPack.HtmlNode node1aa in doc.DocumentNode.SelectNodes("//p | //text()"))
+                foreach (HtmlAgilityPack.HtmlNode node in doc.DocumentNode.SelectNodes("//p | //text()"))
                 {
-                    HtmlAgilityPack.HtmlNode iTmpNode = node1aa;
+                    HtmlAgilityPack.HtmlNode iTmpNode = node;
                     string cleanText = iTmpNode.InnerText.Trim();
                     // Acts only on nodes whose entire text is the marker, so a node mixing the
                     // marker with real text is kept.
@@ -2585,12 +2585,12 @@ namespace TalviRa
 
                 // A second pass removes any text node left that is empty or marker-only after the
                 // first pass.
-                foreach (HtmlAgilityPack.HtmlNode node1aa in doc.DocumentNode.SelectNodes("//text()"))
+                foreach (HtmlAgilityPack.HtmlNode node in doc.DocumentNode.SelectNodes("//text()"))
                 {
-                    string cleanText = node1aa.InnerText.Trim().Replace("#REMOVEDNODECONTENT#", "");
+                    string cleanText = node.InnerText.Trim().Replace("#REMOVEDNODECONTENT#", "");
                     if (cleanText.Equals(""))
                     {
-                        node1aa.Remove();
+                        node.Remove();
                     }
                 }
 
@@ -2696,7 +2696,7 @@ namespace TalviRa
             HtmlAgilityPack.HtmlDocument doc = new HtmlAgilityPack.HtmlDocument();
             doc.LoadHtml(htmlOr);
 
-            int bankey = 0;
+            int removedPrevious = 0;
             try
             {
                 try
@@ -2748,7 +2748,7 @@ namespace TalviRa
                 htmlOr = htmlOr.Replace("<p id=\"tabBR\">", "<br>");
 
                 doc.LoadHtml(htmlOr);
-                bankey = 0;
+                removedPrevious = 0;
                 if (percent.Equals("50"))
                 {
                     foreach (HtmlAgilityPack.HtmlNode node in doc.DocumentNode.SelectNodes("//br"))
@@ -2766,16 +2766,16 @@ namespace TalviRa
 
                         if (tmp.NextSibling != null)
                         {
-                            // bankey alternates so that, of two adjacent <br>, only the first is
-                            // removed.
-                            if (tmp.NextSibling.Name == node.Name && bankey == 0)
+                            // removedPrevious alternates so that, of two adjacent <br>, only the
+                            // first is removed.
+                            if (tmp.NextSibling.Name == node.Name && removedPrevious == 0)
                             {
                                 node.Remove();
-                                bankey = 1;
+                                removedPrevious = 1;
                             }
                             else
                             {
-                                bankey = 0;
+                                removedPrevious = 0;
                             }
                         }
                     }
@@ -2912,7 +2912,7 @@ namespace TalviRa
                 }
             }
 
-            int cunt = 0;
+            int offset = 0;
             if (endNodeList.Count > 0)
             {
                 // Reloading the document renumbers the text nodes to the same order that the
@@ -2938,9 +2938,9 @@ namespace TalviRa
                     if (endNodeList.Count > 0)
                     {
                         // The index window [start, end] of the current match is compared against
-                        // the running text-node counter. cunt is always 0 here, so the window is
+                        // the running text-node counter. offset is always 0 here, so the window is
                         // used as recorded.
-                        if (find_position >= startNodeList[0] - cunt && find_position <= endNodeList[0] - cunt)
+                        if (find_position >= startNodeList[0] - offset && find_position <= endNodeList[0] - offset)
                         {
                             // Matched text is replaced by a marker rather than removed, so node
                             // counts stay stable during this pass. removeContentTerm deletes
@@ -2948,7 +2948,7 @@ namespace TalviRa
                             node.InnerHtml = "#REMOVEDNODECONTENT#";
                             checkRemoveHTML = true;
                         }
-                        else if ((find_position > endNodeList[0] - cunt) && (endNodeList.Count > 0))
+                        else if ((find_position > endNodeList[0] - offset) && (endNodeList.Count > 0))
                         {
                             endNodeList.RemoveAt(0);
                             startNodeList.RemoveAt(0);
@@ -2972,13 +2972,13 @@ namespace TalviRa
 
             Thuansignature = "";
             Thuandisclaimer = "";
-            List<string> tmp = splitBlockMail(bodyOr, false);
+            List<string> blocks = splitBlockMail(bodyOr, false);
             string forWrite = "";
-            for (int q = 0; q < tmp.Count; q++)
+            for (int q = 0; q < blocks.Count; q++)
             {
-                QuanotoDisSign_RemoveEachBlock(tmp[q].TrimEnd(), "##########################" + "\r\n" + "Block Mail thu " + (q + 1) + "\r\n");
+                QuanotoDisSign_RemoveEachBlock(blocks[q].TrimEnd(), "##########################" + "\r\n" + "Block Mail thu " + (q + 1) + "\r\n");
 
-                forWrite = forWrite + "\r\n" + "##########################" + "\r\n" + "Block Mail thu " + (q + 1) + "\r\n" + tmp[q].Replace("\r\n", "\\r\\n");
+                forWrite = forWrite + "\r\n" + "##########################" + "\r\n" + "Block Mail thu " + (q + 1) + "\r\n" + blocks[q].Replace("\r\n", "\\r\\n");
             }
 
             WriteFileHTML(DateTime.Now.ToString("dd_MM_yyyy_H.mm.ss.fffffff") + "_BlockMailOriginal_1.doc", forWrite);
@@ -3279,11 +3279,11 @@ namespace TalviRa
                         tmpS = "\r\n" + tmpS + "\r\n";
                         bodyOr = RemoveContentPlainText(tmpS, bodyOr, 3);
                     }
-                    string abc2 = "";
-                    for (int i1 = k + 1; i1 < spSti.Length; i1++) abc2 = abc2 + spSti[i1] + "\r\n";
-                    Thuansignature = Thuansignature + title + abc2 + "\r\n";
-                    if (!isPlainText) htmlOr = RemoveContentHTML(abc2, htmlOr, 1);
-                    else bodyOr = RemoveContentPlainText(abc2, bodyOr, 1);
+                    string signature = "";
+                    for (int i1 = k + 1; i1 < spSti.Length; i1++) signature = signature + spSti[i1] + "\r\n";
+                    Thuansignature = Thuansignature + title + signature + "\r\n";
+                    if (!isPlainText) htmlOr = RemoveContentHTML(signature, htmlOr, 1);
+                    else bodyOr = RemoveContentPlainText(signature, bodyOr, 1);
                     isStop = false;
                     break;
                 }
@@ -3344,7 +3344,7 @@ namespace TalviRa
                 tmpNoTwo--;
                 if (totalMatch > 0)
                 {
-                    int four2thousand_countByteSign = 0;
+                    int blankGap = 0;
                     for (int k = tmpNoTwo; k > 0; k--)
                     {
                         string tmpS = spSti[k];
@@ -3353,13 +3353,13 @@ namespace TalviRa
                         {
                             // The signature continues upward while blank-line gaps stay no larger
                             // than totalMatch. A first blank counts 2.
-                            if (four2thousand_countByteSign > totalMatch) break;
-                            four2thousand_countByteSign = 0;
+                            if (blankGap > totalMatch) break;
+                            blankGap = 0;
                         }
                         else
                         {
-                            if (four2thousand_countByteSign == 0) four2thousand_countByteSign = four2thousand_countByteSign + 2;
-                            else four2thousand_countByteSign++;
+                            if (blankGap == 0) blankGap = blankGap + 2;
+                            else blankGap++;
                         }
                         holdSignature.Add(tmpS);
                     }
@@ -3367,18 +3367,18 @@ namespace TalviRa
 
 
                     holdSignature.Reverse();
-                    string abc = "";
+                    string signature = "";
                     for (int i = 0; i < holdSignature.Count; i++)
                     {
-                        if (holdSignature[i].Equals("")) abc += "\r\n";
-                        else abc = abc + holdSignature[i] + "\r\n";
+                        if (holdSignature[i].Equals("")) signature += "\r\n";
+                        else signature = signature + holdSignature[i] + "\r\n";
                     }
 
 
 
-                    Thuansignature = Thuansignature + title + abc + "\r\n";
-                    if (!isPlainText) htmlOr = RemoveContentHTML(abc, htmlOr, 1);
-                    else bodyOr = RemoveContentPlainText(abc, bodyOr, 1);
+                    Thuansignature = Thuansignature + title + signature + "\r\n";
+                    if (!isPlainText) htmlOr = RemoveContentHTML(signature, htmlOr, 1);
+                    else bodyOr = RemoveContentPlainText(signature, bodyOr, 1);
                 }
             }
         }
