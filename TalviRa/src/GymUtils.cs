@@ -1871,9 +1871,9 @@ namespace TalviRa
         {
             try
             {
-                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\GreenyMail\FileHTML");
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\" + FileHTML_path);
 
-                using (StreamWriter tmpStreamWriter = File.CreateText(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\GreenyMail\FileHTML\" + fileName))
+                using (StreamWriter tmpStreamWriter = File.CreateText(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\" + FileHTML_path + @"\" + fileName))
                 {
                     tmpStreamWriter.Write(text);
                     tmpStreamWriter.Close();
