@@ -29,7 +29,7 @@ namespace GreenyMail_Remake
         /// characters of ConversationIndex when no EntryID is set.
         /// </summary>
         public static Dictionary<string, GyM> listGYM;
-        private static string greenypatch = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\GreenyMail";
+        private static string greenyPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\GreenyMail";
         public static string conversionIndex;
 
         protected static readonly ILog logger = LogManager.GetLogger(typeof(ClassControlListMail));
@@ -54,15 +54,15 @@ namespace GreenyMail_Remake
                 if (Directory.Exists(tempFolder)) Directory.Delete(tempFolder, true);
                 Directory.CreateDirectory(tempFolder);
 
-                if (!Directory.Exists(greenypatch))
+                if (!Directory.Exists(greenyPath))
                 {
-                    Directory.CreateDirectory(greenypatch);
-                    Directory.CreateDirectory(greenypatch + "\\log");
+                    Directory.CreateDirectory(greenyPath);
+                    Directory.CreateDirectory(greenyPath + "\\log");
                 }
                 else
                 {
-                    if (Directory.Exists(greenypatch + "\\log")) Directory.Delete(greenypatch + "\\log", true);
-                    Directory.CreateDirectory(greenypatch + "\\log");
+                    if (Directory.Exists(greenyPath + "\\log")) Directory.Delete(greenyPath + "\\log", true);
+                    Directory.CreateDirectory(greenyPath + "\\log");
                 }
             }
             catch (Exception e)

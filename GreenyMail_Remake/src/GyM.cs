@@ -124,8 +124,6 @@ namespace GreenyMail_Remake
                 logger.Info("FirstLoad Begin!");
 
                 // Load orginal mail
-                HtmlDocument doc = new HtmlDocument();
-                doc.LoadHtml(objMailItem.HTMLBody);
                 htmlBK = objMailItem.HTMLBody;
                 string temp = GymUtils.RemoveTagA(htmlBK);
                 temp = GymUtils.RemoveALTImage(temp);
@@ -253,7 +251,7 @@ namespace GreenyMail_Remake
                 if (threadFirstSetup.IsAlive) {
                     threadFirstSetup.Join();
                 }
-            } catch (Exception e) { }
+            } catch (Exception) { }
 
             GymUtils.WriteFileHTML(DateTime.Now.ToString("dd_MM_yyyy_H.mm.ss.fffffff") + "_Before_ShortResponse.html", htmlOr);
             GymUtils.WriteFileHTML(DateTime.Now.ToString("dd_MM_yyyy_H.mm.ss.fffffff") + "_Before_ShortResponse.txt", bodyOr );
@@ -349,7 +347,7 @@ namespace GreenyMail_Remake
                 if (threadSetOptions.IsAlive) {
                     threadSetOptions.Abort();
                 }
-            } catch (Exception e) {
+            } catch (Exception) {
                 // Do nothing
             }
             htmlOr = htmlOrginal;
@@ -547,10 +545,10 @@ namespace GreenyMail_Remake
                 if (threadSetOptions.IsAlive) {
                     threadSetOptions.Join();
                 }
-            } catch (Exception ex) { }
+            } catch (Exception) { }
             try {
                 objMailItem.Close(OlInspectorClose.olSave);
-            } catch (Exception e) { }
+            } catch (Exception) { }
         }
 
         private double[] SetMarginPrint(double top, double right, double bottom, double left) {
@@ -618,9 +616,9 @@ namespace GreenyMail_Remake
                         }
 
                         if (link.ParentNode != null && link.ParentNode.ChildNodes.Count == 1) {
-                            HtmlNode temp = link.ParentNode;
-                            if (temp.Attributes.Contains("style") && temp.Attributes["style"].Value.IndexOf("absolute") > -1) {
-                                temp.Attributes.Remove("style");
+                            HtmlNode parent = link.ParentNode;
+                            if (parent.Attributes.Contains("style") && parent.Attributes["style"].Value.IndexOf("absolute") > -1) {
+                                parent.Attributes.Remove("style");
                             }
                         }
                     } else {
@@ -629,10 +627,10 @@ namespace GreenyMail_Remake
                 }
 
                 if (mailAttachments != null) {
-                    if (Directory.Exists(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\GreenyMail\\img")) {
-                        Directory.Delete(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\GreenyMail\\img", true);
+                    if (Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + GymUtils.pathImages)) {
+                        Directory.Delete(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + GymUtils.pathImages, true);
                     }
-                    Directory.CreateDirectory(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\GreenyMail\\img");
+                    Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + GymUtils.pathImages);
                     //为什么 attach 的下标是从 1 开始的？！
                     for (int i = 1; i <= mailAttachments.Count; i++) {
                         Attachment oAttach = mailAttachments[i];
@@ -644,7 +642,7 @@ namespace GreenyMail_Remake
                             extension = Path.GetExtension(oAttach.FileName);
                             dict["cid:" + cid] = extension;
                             // Only the last part of the content id names the file, so it stays in the folder.
-                            oAttach.SaveAsFile(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\GreenyMail\\img" + "\\" + Path.GetFileName(cid) + extension);
+                            oAttach.SaveAsFile(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + GymUtils.pathImages + "\\" + Path.GetFileName(cid) + extension);
                         }
                     }
                 }
@@ -657,7 +655,7 @@ namespace GreenyMail_Remake
                             continue;
                         }
                         if (dict.ContainsKey(link.Attributes["src"].Value)) {
-                            link.Attributes["src"].Value = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\GreenyMail\\img" + "\\" + Path.GetFileName(link.Attributes["src"].Value.Substring("cid:".Length)) + dict[link.Attributes["src"].Value];
+                            link.Attributes["src"].Value = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + GymUtils.pathImages + "\\" + Path.GetFileName(link.Attributes["src"].Value.Substring("cid:".Length)) + dict[link.Attributes["src"].Value];
                             listSourceImage.Add(link.Attributes["src"].Value);
                         }
                         if (!GymUtils.imageDictStreamPosition.ContainsKey(link.StreamPosition)) {
@@ -670,10 +668,10 @@ namespace GreenyMail_Remake
                             } else {
                                 try {
                                     Uri result;
-                                    var tmp = Uri.TryCreate(link.Attributes["src"].Value, UriKind.Absolute, out result) && (result.Scheme == Uri.UriSchemeHttp || result.Scheme == Uri.UriSchemeHttps);
-                                    if (!tmp) {
-                                        using (var temp1 = new Bitmap(link.Attributes["src"].Value))
-                                            GymUtils.imageDict.Add(link.Attributes["src"].Value, temp1.Width + ";" + temp1.Height);
+                                    var isWebAddress = Uri.TryCreate(link.Attributes["src"].Value, UriKind.Absolute, out result) && (result.Scheme == Uri.UriSchemeHttp || result.Scheme == Uri.UriSchemeHttps);
+                                    if (!isWebAddress) {
+                                        using (var image = new Bitmap(link.Attributes["src"].Value))
+                                            GymUtils.imageDict.Add(link.Attributes["src"].Value, image.Width + ";" + image.Height);
                                     } else {
                                         var req = WebRequest.Create(link.Attributes["src"].Value);
                                         using (var resp = req.GetResponse())
@@ -695,7 +693,7 @@ namespace GreenyMail_Remake
         public void Close() {
             try {
                 DeleteItem();
-            } catch (Exception ex) { }
+            } catch (Exception) { }
         }
 
         public void CalculateStatic() {
@@ -703,7 +701,7 @@ namespace GreenyMail_Remake
                 if (threadSigAndDis.IsAlive) {
                     threadSigAndDis.Join();
                 }
-            } catch (Exception e) { }
+            } catch (Exception) { }
 
             Thread thr = new Thread(SetOptions);
             thr.Start();
@@ -721,10 +719,10 @@ namespace GreenyMail_Remake
             float pageNew = lenghtNew / 108 + brNew;
 
             StatisticForm sf = new StatisticForm();
-            float mResultType2 = 100 - (pageNew / 52) / (pageOrginal / 45) * 100;
-            if (mResultType2 < 0) {
+            float percentSaved = 100 - (pageNew / 52) / (pageOrginal / 45) * 100;
+            if (percentSaved < 0) {
                 sf.lbPercentPage.Text = "0%";
-            } else sf.lbPercentPage.Text = mResultType2.ToString("n2") + "%";
+            } else sf.lbPercentPage.Text = percentSaved.ToString("n2") + "%";
 
             sf.StartPosition = FormStartPosition.Manual;
             Point pt = form.Location;

@@ -42,17 +42,17 @@ namespace GreenyMail_Remake
         private void btnOK_Click(object sender, EventArgs e)
         {
             // The "00" mask limits each box to at most two digits, so both parse as 0 to 99.
-            if (!txtMaxSize.Text.ToString().Equals("") && !txtMinSize.Text.ToString().Equals(""))
+            if (!txtMaxSize.Text.Equals("") && !txtMinSize.Text.Equals(""))
             {
                 // Equal sizes are accepted; only a maximum below the minimum is refused.
-                if (int.Parse(txtMaxSize.Text.ToString()) < int.Parse(txtMinSize.Text.ToString()))
+                if (int.Parse(txtMaxSize.Text) < int.Parse(txtMinSize.Text))
                 {
                     MessageBox.Show("The value of the Max Size should be larger than the Min Size");
                 }
                 else
                 {
-                    Properties.Settings.Default.txtMaxSize = txtMaxSize.Text.ToString();
-                    Properties.Settings.Default.txtMinSize = txtMinSize.Text.ToString();
+                    Properties.Settings.Default.txtMaxSize = txtMaxSize.Text;
+                    Properties.Settings.Default.txtMinSize = txtMinSize.Text;
                     Properties.Settings.Default.cbCC = cbCC.Checked;
                     Properties.Settings.Default.cbChangeFontStyle = cbChangeFontStyle.Checked;
                     Properties.Settings.Default.cbDirectAddress = cbDirectAddress.Checked;
